@@ -874,5 +874,112 @@ namespace QRCodeScanner
             }
             base.Dispose(disposing);
         }
+
+        // Kontrolu duplicity cisla zna Pohoda jen u vydanych faktur (numberRequested).
+        private void setChkDuplicityPohoda(bool received)
+        {
+            chkDuplicity.Enabled = !received;
+        }
+
+        private void setChkDuplicityMS3(bool received)
+        {
+            chkDuplicityMS3.Enabled = true;
+        }
+
+        private void setChkDuplicityFB(bool received)
+        {
+            chkDuplicityFB.Enabled = true;
+        }
+
+        private void setChkDuplicityIDOK(bool received)
+        {
+            chkIDOKDuplicity.Enabled = true;
+        }
+
+        private void btnFileName_Click(object sender, EventArgs e)
+        {
+            using (FolderBrowserDialog dlg = new FolderBrowserDialog { SelectedPath = fileName.Text })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    fileName.Text = dlg.SelectedPath;
+                    PDFFilesFolder = fileName.Text;
+                }
+            }
+        }
+
+        private void btnQRResult_Click(object sender, EventArgs e)
+        {
+            ScanResultForm.ShowDialog(this);
+        }
+
+        private void txtMS3Cesta_TextChanged(object sender, EventArgs e)
+        {
+            cnfMoneyS3Exe = txtMS3Cesta.Text;
+        }
+
+        private void btnMS3Cesta_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dlg = new OpenFileDialog { Filter = "Program Money S3 (*.exe)|*.exe|Všechny soubory (*.*)|*.*" })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    txtMS3Cesta.Text = dlg.FileName;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Zobrazi ulozene agendy Money S3 (comboItemsMS3) a vybere zadanou.
+        /// </summary>
+        private void ZobrazAgendyMS3(string vybrana)
+        {
+            cmbAgendyMS3.SelectedIndexChanged -= cmbAgendyMS3_SelectedIndexChanged;
+            cmbAgendyMS3.DataSource = null;
+            if (comboItemsMS3.Count > 0)
+            {
+                cmbAgendyMS3.DisplayMember = "Value";
+                cmbAgendyMS3.ValueMember = "Key";
+                cmbAgendyMS3.DataSource = new BindingSource(comboItemsMS3, null);
+                cmbAgendyMS3.SelectedItem = comboItemsMS3.FirstOrDefault(a => a.Key == vybrana);
+            }
+            cmbAgendyMS3.SelectedIndexChanged += cmbAgendyMS3_SelectedIndexChanged;
+        }
+
+        private void cmbAgendyMS3_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            Dictionary<string, string> agenda;
+            string key = GetSelectedComboKey(cmbAgendyMS3);
+            if (key != "" && cmbUcetniJednDictMS3.TryGetValue(key, out agenda))
+            {
+                txtMS3AgendaRokExt.Text = key;
+                txtMS3AgendaExt.Text = agenda["agenda_ext"];
+                txtMS3RokExt.Text = agenda["rok_ext"];
+                txtMS3Agenda.Text = agenda.ContainsKey("popis") ? agenda["popis"] : "";
+                cmbUcetniJednotkyMS3_SelectedIndexChanged(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// Prida agendu a rok Money S3 podle zadanych zkratek a vybere je.
+        /// </summary>
+        private void btnMS3PridatAgendu_Click(object sender, EventArgs e)
+        {
+            string agenda = txtMS3NovaAgenda.Text.Trim();
+            string rok = txtMS3NovyRok.Text.Trim();
+            if (agenda == "" || rok == "")
+            {
+                MessageBox.Show("Zadejte prosím zkratku agendy a rok tak, jak je používá Money S3.", "Chybí agenda nebo rok", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            string key = agenda + ":" + rok;
+            if (!cmbUcetniJednDictMS3.ContainsKey(key))
+            {
+                cmbUcetniJednDictMS3[key] = new Dictionary<string, string> { { "agenda", agenda }, { "rok", rok }, { "agenda_ext", agenda }, { "rok_ext", rok }, { "popis", "" }, { "nazev", "" } };
+                comboItemsMS3[key] = agenda + "; rok:" + rok;
+            }
+            ZobrazAgendyMS3(key);
+            cmbAgendyMS3_SelectedIndexChanged(cmbAgendyMS3, e);
+        }
     }
 }

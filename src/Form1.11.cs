@@ -13,6 +13,12 @@ namespace QRCodeScanner
     {
         public static NLog.Logger logger = LogManager.GetLogger("QRCodeScannerLogger");
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr GetForegroundWindow();
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
         #region "Wait cursor"
 
         /// <summary>

@@ -490,7 +490,7 @@ namespace QRCodeScanner
                                     // unknown IC, a network fault or bad JSON all end in the catch
                                     // below, and then nothing is cached, so the next scan tries
                                     // again.
-                                    string myvbas = webClient.DownloadString("https://ares.gov.cz/ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele);
+                                    string myvbas = webClient.DownloadString(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele);
                                     // The downloaded text is re-encoded to windows-1250 bytes and
                                     // then decoded as UTF-8. This only changes the string when
                                     // WebClient decoded the response with a different encoding
@@ -1560,6 +1560,36 @@ namespace QRCodeScanner
             // When QRType is 2 or 3 but SelectedApp or the radio buttons match no branch, an empty
             // string is returned.
             return result;
+        }
+
+        /// <summary>
+        /// Jednoznacne ID faktury z jejich udaju (stejne udaje = stejne ID), nejvyse maxLen znaku, bez znaku XML.
+        /// </summary>
+        private string GetUniqueInvoiceID(string nr, string date, string ico, string amount, int maxLen)
+        {
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+            {
+                byte[] hash = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(nr + "|" + date + "|" + ico + "|" + amount));
+                string id = BitConverter.ToString(hash).Replace("-", "");
+                return id.Length > maxLen ? id.Substring(0, maxLen) : id;
+            }
+        }
+
+        /// <summary>
+        /// ID adresy podle IC z adresare zvoleneho programu, "" pokud neni.
+        /// </summary>
+        private string NajdiIDAdresy(string ico)
+        {
+            Dictionary<string, string> adresar = null;
+            if (SelectedApp == APP_POHODA) adresar = adresarDict;
+            else if (SelectedApp == APP_FLEXIBEE) adresar = adresarDictFB;
+            else if (SelectedApp == APP_MONEYS3) adresar = adresarDictMS3;
+            string id;
+            if (adresar != null && !string.IsNullOrEmpty(ico) && adresar.TryGetValue(ico, out id))
+            {
+                return id;
+            }
+            return "";
         }
     }
 }

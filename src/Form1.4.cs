@@ -663,5 +663,233 @@ namespace QRCodeScanner
             }
             logger.Error("Pohoda nespustena");
         }
+
+        /// <summary>
+        /// Zapise INI pro XML komunikaci Pohody do XMLInput; souborovy rezim (inXml, respXml) nebo adresarovy (inDir, respDir).
+        /// </summary>
+        private string udelejINI(string inXml, string respXml, string inDir, string respDir, string database, string iniName, bool deleteInput)
+        {
+            string iniPath = Path.Combine(XMLInputDirectoryName, iniName);
+            string ini = "[XML]\r\n" +
+                "database=" + database + "\r\n" +
+                "input_xml=" + inXml + "\r\n" +
+                "response_xml=" + respXml + "\r\n" +
+                "input_folder=" + inDir + "\r\n" +
+                "response_folder=" + respDir + "\r\n" +
+                "delete_input=" + (deleteInput ? "1" : "0") + "\r\n";
+            File.WriteAllText(iniPath, ini);
+            logger.Info("Vytvoreno INI " + iniPath);
+            return iniPath;
+        }
+
+        /// <summary>
+        /// Spusti Pohodu v rezimu XML komunikace a pocka na jeji ukonceni.
+        /// </summary>
+        private bool SpustPohoduXML(string user, string password, string iniPath)
+        {
+            if (!File.Exists(cnfPohodaExe))
+            {
+                logger.Error("Pohoda " + cnfPohodaExe + " nenalezena");
+                return false;
+            }
+            Process process = new Process();
+            process.StartInfo.FileName = cnfPohodaExe;
+            process.StartInfo.Arguments = "/XML \"" + user + "\" \"" + password + "\" \"" + iniPath + "\"";
+            process.StartInfo.UseShellExecute = false;
+            process.StartInfo.CreateNoWindow = true;
+            process.Start();
+            process.WaitForExit();
+            logger.Info("Pohoda XML skoncila s kodem " + process.ExitCode);
+            return process.ExitCode == 0;
+        }
+
+        /// <summary>
+        /// Odpoved Pohody je v poradku, kdyz je jeji state STATE_OK; jinak vrati poznamku s chybou.
+        /// </summary>
+        private bool IsResponseOK(string file, out string error)
+        {
+            error = "";
+            if (!File.Exists(file))
+            {
+                error = "Odpověď " + file + " nenalezena";
+                return false;
+            }
+            XDocument xmlDoc = XDocument.Load(file);
+            if ((string)xmlDoc.Root.Attribute("state") == STATE_OK)
+            {
+                return true;
+            }
+            error = (string)xmlDoc.Root.Attribute("note");
+            return false;
+        }
+
+        /// <summary>
+        /// Posle Pohode pozadavek (obsah dataPackItemu) a vrati jeji odpoved ulozenou v XMLOutput.
+        /// </summary>
+        private XDocument PohodaDotaz(string ico, string database, string nazev, string polozky)
+        {
+            string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" +
+                "<dat:dataPack id=\"" + nazev + "\" ico=\"" + ico + "\" application=\"QRCodeScanner\" version=\"2.0\" note=\"Zadost " + nazev + "\"\r\n" +
+                "    xmlns:dat=\"http://www.stormware.cz/schema/version_2/data.xsd\"\r\n" +
+                "    xmlns:lst=\"http://www.stormware.cz/schema/version_2/list.xsd\">\r\n" + polozky + "</dat:dataPack>";
+            string requestFile = Path.Combine(XMLInputDirectoryName, nazev + ".xml");
+            string responseFile = Path.Combine(XMLOutputtDirectoryName, (string.IsNullOrEmpty(database) ? "" : database + "_") + nazev + ".xml");
+            File.WriteAllText(requestFile, xml);
+            string iniFile = udelejINI(requestFile, responseFile, "", "", database, "pohoda_xml.ini", false);
+            if (!SpustPohoduXML(txtJmeno.Text, txtHeslo.Text, iniFile))
+            {
+                throw new Exception("Pohodu " + cnfPohodaExe + " se nepodařilo spustit.");
+            }
+            string chyba;
+            if (!IsResponseOK(responseFile, out chyba))
+            {
+                throw new Exception(chyba);
+            }
+            return XDocument.Load(responseFile);
+        }
+
+        private string PohodaPolozka(string id, string element, string agenda)
+        {
+            return "  <dat:dataPackItem id=\"" + id + "\" version=\"2.0\">\r\n" +
+                "    <lst:" + element + "Request version=\"2.0\"" + (agenda == null ? "" : " agenda=\"" + agenda + "\"") + "/>\r\n" +
+                "  </dat:dataPackItem>\r\n";
+        }
+
+        /// <summary>
+        /// Predkontace Pohody pro vydane a prijate faktury: kod -> issuedInvoice/receivedInvoice + "kod: text".
+        /// </summary>
+        private Dictionary<string, string> nactiPredkontace(string ico, string unitType, string year, string key)
+        {
+            XNamespace rsp = "http://www.stormware.cz/schema/version_2/response.xsd";
+            XNamespace lst = "http://www.stormware.cz/schema/version_2/list.xsd";
+            Dictionary<string, string> predkontace = new Dictionary<string, string>();
+            XDocument odpoved = PohodaDotaz(ico, key, "predkont",
+                PohodaPolozka("PredkontaceIssuedInvoice", "listAccounting", "issued_invoice") +
+                PohodaPolozka("PredkontaceReceivedInvoice", "listAccounting", "received_invoice"));
+            foreach (XElement item in odpoved.Root.Elements(rsp + "responsePackItem"))
+            {
+                string prefix = (string)item.Attribute("id") == "PredkontaceIssuedInvoice" ? issuedInvoice : receivedInvoice;
+                foreach (XElement p in item.Descendants(lst + "itemAccounting"))
+                {
+                    predkontace[(string)p.Attribute("code")] = prefix + (string)p.Attribute("code") + ": " + (string)p.Attribute("accounting");
+                }
+            }
+            logger.Info("Nacteno predkontaci Pohody: " + predkontace.Count);
+            return predkontace;
+        }
+
+        /// <summary>
+        /// Cleneni DPH Pohody: kod -> "kod: text", u vydanych faktur s prefixem cashReceived.
+        /// </summary>
+        private Dictionary<string, string> nactiCleneniDPH(string ico, string key)
+        {
+            XNamespace rsp = "http://www.stormware.cz/schema/version_2/response.xsd";
+            XNamespace lst = "http://www.stormware.cz/schema/version_2/list.xsd";
+            Dictionary<string, string> cleneni = new Dictionary<string, string>();
+            XDocument odpoved = PohodaDotaz(ico, key, "cleneni",
+                PohodaPolozka("CleneniIssuedInvoice", "listClassificationVAT", "issued_invoice") +
+                PohodaPolozka("CleneniReceivedInvoice", "listClassificationVAT", "received_invoice"));
+            foreach (XElement item in odpoved.Root.Elements(rsp + "responsePackItem"))
+            {
+                string prefix = (string)item.Attribute("id") == "CleneniIssuedInvoice" ? cashReceived : "";
+                foreach (XElement c in item.Descendants(lst + "itemClassificationVAT"))
+                {
+                    cleneni[(string)c.Attribute("code")] = prefix + (string)c.Attribute("code") + ": " + (string)c.Attribute("name");
+                }
+            }
+            logger.Info("Nacteno cleneni DPH Pohody: " + cleneni.Count);
+            return cleneni;
+        }
+
+        /// <summary>
+        /// Stitky Pohody: id -> nazev.
+        /// </summary>
+        private Dictionary<string, string> nactiStitky(string ico, string key)
+        {
+            XNamespace lst = "http://www.stormware.cz/schema/version_2/list.xsd";
+            Dictionary<string, string> stitky = new Dictionary<string, string>();
+            XDocument odpoved = PohodaDotaz(ico, key, "stitky", PohodaPolozka("Stitky", "listLabel", null));
+            foreach (XElement s in odpoved.Root.Descendants(lst + "itemLabel"))
+            {
+                stitky[(string)s.Attribute("id")] = (string)s.Attribute("name");
+            }
+            logger.Info("Nacteno stitku Pohody: " + stitky.Count);
+            return stitky;
+        }
+
+        /// <summary>
+        /// Spusti Money S3 s agendou, rokem a heslem a pocka na jeho ukonceni.
+        /// </summary>
+        private bool SpustMoneyXML(string agendaExt, string yearExt, string switches, string resultFile, string dataFile)
+        {
+            if (string.IsNullOrEmpty(cnfMoneyS3Exe) || !File.Exists(cnfMoneyS3Exe))
+            {
+                showMoneyMissing("Program " + cnfMoneyS3Exe + " nebyl nalezen.");
+                return false;
+            }
+            Process process = new Process();
+            process.StartInfo.FileName = cnfMoneyS3Exe;
+            process.StartInfo.Arguments = "/a" + agendaExt + " /y" + yearExt + " /p\"" + txtHesloMS3.Text + "\"" + switches + "/fd\"" + dataFile + "\" /fr\"" + resultFile + "\"";
+            process.StartInfo.WorkingDirectory = XMLOutputtDirectoryName;
+            process.StartInfo.UseShellExecute = false;
+            process.StartInfo.CreateNoWindow = true;
+            process.Start();
+            process.WaitForExit();
+            logger.Info("Money S3 skoncilo s kodem " + process.ExitCode);
+            return process.ExitCode == 0;
+        }
+
+        private void btnPohodaAdr_Click(object sender, EventArgs e)
+        {
+            folderBrowserDialogPohodaAdr.SelectedPath = txtAdrPohoda.Text;
+            if (folderBrowserDialogPohodaAdr.ShowDialog(this) == DialogResult.OK)
+            {
+                txtAdrPohoda.Text = folderBrowserDialogPohodaAdr.SelectedPath;
+                cnfPohodaExe = Path.Combine(txtAdrPohoda.Text, "pohoda.exe");
+                logger.Info("Vybran adresar Pohody " + txtAdrPohoda.Text);
+            }
+        }
+
+        /// <summary>
+        /// Nacte z Pohody seznam ucetnich jednotek do cmbUcetniJednDict a comba, jak je plni Form1_Load.
+        /// </summary>
+        private void btnNactiUcetniJednotky_Click(object sender, EventArgs e)
+        {
+            XNamespace lst = "http://www.stormware.cz/schema/version_2/list.xsd";
+            try
+            {
+                using (new HourGlass())
+                {
+                    XDocument odpoved = PohodaDotaz("", "", "ucetni_jednotky", PohodaPolozka("UcetniJednotky", "listAccountingUnit", null));
+                    cmbUcetniJednDict.Clear();
+                    comboItems.Clear();
+                    foreach (XElement j in odpoved.Root.Descendants(lst + "itemAccountingUnit"))
+                    {
+                        string key = (string)j.Element(lst + "dataFile");
+                        cmbUcetniJednDict[key] = new Dictionary<string, string> {
+                            { "company", (string)j.Element(lst + "company") }, { "ico", (string)j.Element(lst + "ico") },
+                            { "year", (string)j.Element(lst + "year") }, { "unitType", (string)j.Element(lst + "unitType") } };
+                        comboItems[key] = cmbUcetniJednDict[key]["company"] + "; IČ: " + cmbUcetniJednDict[key]["ico"] + "; rok: " + cmbUcetniJednDict[key]["year"];
+                    }
+                    cmbUcetniJednotky.SelectedIndexChanged -= cmbUcetniJednotky_SelectedIndexChanged;
+                    cmbUcetniJednotky.DataSource = null;
+                    cmbUcetniJednotky.DisplayMember = "Value";
+                    cmbUcetniJednotky.ValueMember = "Key";
+                    cmbUcetniJednotky.DataSource = new BindingSource(comboItems, null);
+                    cmbUcetniJednotky.SelectedIndexChanged += cmbUcetniJednotky_SelectedIndexChanged;
+                    logger.Info("Nacteno ucetnich jednotek z Pohody: " + comboItems.Count);
+                }
+                if (comboItems.Count > 0)
+                {
+                    cmbUcetniJednotky_SelectedIndexChanged(cmbUcetniJednotky, new EventArgs());
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("Chyba pri nacitani ucetnich jednotek z Pohody: " + ex.Message);
+                MessageBox.Show("Nepodařilo se načíst účetní jednotky z Pohody." + Environment.NewLine + Environment.NewLine + ex.Message,
+                    "Nepodařilo se načíst data z Pohody", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
+        }
     }
 }

@@ -881,5 +881,76 @@ namespace QRCodeScanner
             this.ActiveControl = DecodeQR;
             logger.Info("konec aktivni tlacitko");
         }
+
+        /// <summary>
+        /// Overi licenci u licencniho serveru vyrobce. Bez cisla nebo vlastnika je to Start verze bez dotazu.
+        /// showDetails vyplni udaje o licenci ve formulari a nastavi funkce programu.
+        /// </summary>
+        private bool isLicenseValid(string nr, string owner, bool showDetails)
+        {
+            bool platna = false;
+            string pocet = "-----";
+            licenseType = LICENSE_START;
+            testLicense = false;
+            licenseExpiredDate = DateTime.MinValue;
+            if (!string.IsNullOrEmpty(nr) && !string.IsNullOrEmpty(owner))
+            {
+                try
+                {
+                    using (MyWebClient wc = new MyWebClient())
+                    {
+                        wc.Encoding = System.Text.Encoding.UTF8;
+                        string url = Properties.Settings.Default.WebURL + "licence.php?nr=" + Uri.EscapeDataString(nr) + "&ownr=" + Uri.EscapeDataString(owner);
+                        Newtonsoft.Json.Linq.JObject lic = Newtonsoft.Json.Linq.JObject.Parse(wc.DownloadString(url));
+                        if ((bool?)lic["Platna"] == true)
+                        {
+                            platna = true;
+                            licenseType = (string)lic["Typ"];
+                            testLicense = (bool?)lic["Testovaci"] ?? false;
+                            licenseExpiredDate = (DateTime?)lic["Platnost"] ?? DateTime.MinValue;
+                            pocet = (string)lic["Pocet"];
+                        }
+                        else
+                        {
+                            logger.Error("Licence " + nr + " odmitnuta: " + (string)lic["Zprava"]);
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.Error("Chyba pri overeni licence: " + ex.Message);
+                }
+            }
+            if (showDetails)
+            {
+                string noneLic = "-----";
+                lblLicenseType.Text = licenseType + (testLicense ? " (testovací)" : "");
+                lblLicOwner.Text = platna ? owner : noneLic;
+                lblLicNumber.Text = platna ? nr : noneLic;
+                lblLicExpiredDate.Text = licenseExpiredDate > DateTime.MinValue ? licenseExpiredDate.ToString("d.M.yyyy") : noneLic;
+                lblLicCount.Text = pocet;
+                btnOrderLicense.Visible = !platna || testLicense;
+                this.Text = platna ? title + " - " + licenseType : title;
+                setProgramFeatures(licenseType);
+            }
+            return platna;
+        }
+
+        /// <summary>
+        /// Start a Profi: predkontace, cleneni DPH, stitky, ARES a platebni prikazy; Standard je nema.
+        /// </summary>
+        private void setProgramFeatures(string licenseType)
+        {
+            bool rozsirene = licenseType == LICENSE_START || licenseType == LICENSE_PROFI;
+            cmbPredkontace.Enabled = rozsirene;
+            cmbPredkontaceFB.Enabled = rozsirene;
+            cmbPredkontaceS3.Enabled = rozsirene;
+            cmbCleneniDPH.Enabled = rozsirene;
+            cmbCleneniDPHS3.Enabled = rozsirene;
+            cmbStitky.Enabled = rozsirene;
+            cmbStitkyFB.Enabled = rozsirene;
+            cmbReaders.Enabled = rozsirene;
+            cmbDoWithPDFFiles.Enabled = rozsirene;
+        }
     }
 }

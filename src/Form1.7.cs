@@ -94,7 +94,7 @@ namespace QRCodeScanner
 						}
 					}
 
-					var client = new RestClient("https://app.idoklad.cz");
+					var client = new RestClient(Properties.Settings.Default.IdokladURL);
 					var request = new RestRequest($"/developer/api/v2/{agenda}/SetAttachment/{invID}", Method.PUT);
 					request.AddHeader("Content-Type", "application/form-data");
 					request.AddHeader("Authorization", "Bearer " + IDOKapiContext.Token.AccessToken);

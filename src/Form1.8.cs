@@ -971,7 +971,7 @@ namespace QRCodeScanner
                                                 invoice2json += "}";
 
                                                 // API client
-                                                var restClient2 = new RestClient("https://app.idoklad.cz");
+                                                var restClient2 = new RestClient(Properties.Settings.Default.IdokladURL);
 
                                                 var request22 = new RestRequest("/developer/api/v2/ProformaInvoices/", Method.POST);
                                                 request22.AddParameter("application/json", invoice2json, ParameterType.RequestBody);

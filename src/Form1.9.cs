@@ -134,7 +134,7 @@ namespace QRCodeScanner
                     using (MyWebClient client = new MyWebClient())
                     {
                         client.Encoding = System.Text.Encoding.UTF8;
-                        var Json_str = client.DownloadString("http://www.invoice-scanner.example/verze.php");
+                        var Json_str = client.DownloadString(Settings.Default.WebURL + "verze.php");
                         var ver = JsonConvert.DeserializeObject<Json_Version>(Json_str);
                         string newVersionNumber = ver.Cislo;
                         string url = ver.Stazeni;
@@ -205,6 +205,8 @@ namespace QRCodeScanner
 
         private void Form1_Shown(object sender, EventArgs e)
         {
+            txtMS3Cesta.Text = cnfMoneyS3Exe;
+            ZobrazAgendyMS3(txtMS3AgendaRokExt.Text);
         }
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -481,6 +483,17 @@ namespace QRCodeScanner
                 Settings.Default["LicVlastnik"] = txtLicOwner.Text;
                 validLisence = isLicenseValid(txtLicNumber.Text, txtLicOwner.Text, false);
                 setProgramFeatures(licenseType);    // nastavim parametry programu podle typu licence
+            }
+        }
+
+        private void btnUlozLicenci_Click(object sender, EventArgs e)
+        {
+            Settings.Default["LicCislo"] = txtLicNumber.Text;
+            Settings.Default["LicVlastnik"] = txtLicOwner.Text;
+            validLisence = isLicenseValid(txtLicNumber.Text, txtLicOwner.Text, true);
+            if (!validLisence)
+            {
+                MessageBox.Show("Licenci se nepodařilo ověřit, program běží ve Start verzi.", "Licence", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
@@ -852,6 +865,35 @@ namespace QRCodeScanner
                 logger.Info("pridani MS3 cleneni DPH pro vybrany typ faktur do komboboxu");
             }
             #endregion
+        }
+
+        /// <summary>
+        /// Aktualni cas z casove sluzby NIST (protokol daytime), pri nedostupnosti mistni hodiny. Nikdy nevyhazuje vyjimku.
+        /// </summary>
+        private DateTime GetNistTime()
+        {
+            try
+            {
+                using (System.Net.Sockets.TcpClient tcp = new System.Net.Sockets.TcpClient())
+                {
+                    if (tcp.ConnectAsync("time.nist.gov", 13).Wait(3000))
+                    {
+                        tcp.ReceiveTimeout = 3000;
+                        using (StreamReader reader = new StreamReader(tcp.GetStream()))
+                        {
+                            // "JJJJJ YY-MM-DD HH:MM:SS TT L H msADV UTC(NIST) *"
+                            string odpoved = reader.ReadToEnd().Trim();
+                            DateTime utc = DateTime.ParseExact(odpoved.Substring(6, 17), "yy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
+                            return utc.ToLocalTime();
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("Cas z NIST nelze zjistit: " + ex.Message);
+            }
+            return DateTime.Now;
         }
     }
 }

@@ -19,6 +19,7 @@ using ClosedXML.Excel;
 using NLog;
 
 using Spire.Barcode;
+using IdokladSdk;
 
 namespace QRCodeScanner
 {
@@ -32,6 +33,136 @@ namespace QRCodeScanner
 
     public partial class Form1 : Form
     {
+        // programy, do kterych se importuje (zalozky tabControl2)
+        public const string APP_POHODA = "POHODA";
+        public const string APP_FLEXIBEE = "FLEXIBEE";
+        public const string APP_MONEYS3 = "MONEYS3";
+        public const string APP_IDOKLAD = "IDOKLAD";
+
+        // ctecky QR kodu; Readers_NONE je zaroven sazba DPH "none" v Pohode
+        public const string Readers_NONE = "none";
+        public const string Readers_QRDROID = "qrdroid";
+        public const string Readers_USB = "usb";
+        public const string Readers_BT = "bt";
+
+        // co udelat s PDF soubory po zpracovani
+        public const string DoWithPDFFiles_NOTHING = "nic";
+        public const string DoWithPDFFiles_DELETESUCCESS = "smazatuspesne";
+        public const string DoWithPDFFiles_DELETEALL = "smazatvse";
+
+        // typy licence
+        public const string LICENSE_START = "START";
+        public const string LICENSE_STANDARD = "STANDARD";
+        public const string LICENSE_PROFI = "PROFI";
+
+        // typy dokladu iDokladu
+        public const string IDOK_PRIJATE_FA = "PrijataFaktura";
+        public const string IDOK_PRIJATE_ZALFA = "PrijataZalohovaFaktura";
+        public const string IDOK_PRIJATE_ODD = "PrijatyOpravnyDoklad";
+        public const string IDOK_VYDANE_FA = "VydanaFaktura";
+        public const string IDOK_VYDANE_ZALFA = "VydanaZalohovaFaktura";
+        public const string IDOK_VYDANE_ODD = "VydanyOpravnyDoklad";
+
+        public const string C_TRUE = "true";
+        public const string STATE_OK = "ok";
+        public const string FB_vsbFav = "vsbFav::";
+        public const string FB_vsbFap = "vsbFap::";
+        public const string PREDKONTACE_NEVIM = "Nevím";
+        public const string STITEK_NEVIM = "Žádný";
+        public const string cashReceived = "cashReceived::";
+        public const string UDPDP = "UDpdp";
+        public const string CLENENIDPH_NEVIM_VYD = "UNevím";
+        public const string issuedInvoice = "issuedInvoice::";
+        public const string receivedInvoice = "receivedInvoice::";
+
+        // Money S3: typ predkontace, druh dokladu s prenesenim danove povinnosti, platnost cleneni DPH
+        public const string MS3_PF = "P";
+        public const string MS3_VF = "V";
+        public const string MS3_DRUH_D = "<Druh>D</Druh>";
+        public const string MS3_LEGISLATIVA_OD = "2016-01-01";
+
+        public const string TmpDirName = "QRCodeScanner";
+        public const string LOCAL_URL_INFO = "info.json";
+        public const string BANK_CODES = "kody_bank.csv";
+        public const string BANK_CODES_DNL = "kody_bank_CR.csv";
+        public static string URL_INFO { get { return Properties.Settings.Default.WebURL + "info.php"; } }
+        public static readonly string[] stringSeparators = new string[] { "*" };
+        public static readonly string[] stringSeparators2 = new string[] { ":" };
+
+        // pracovni adresare (nastavuji se ve Form1_Load)
+        private string TmpDirectoryName, KPCFIlesDirectoryName, XMLInputDirectoryName, XMLOutputtDirectoryName;
+        private string XMLFilesFolder, XMLFilesFolderRes, ISDocxUnzipFolder, TXTFilesFolderFromQR;
+        private string HELPFILE;
+        private string PDFFilesFolder, ActualPDFFile, filePathJpg;
+
+        private string SelectedApp = APP_POHODA;
+        private string licenseType = LICENSE_START;
+        private bool validLisence = false;
+        private bool testLicense = false;
+        private bool inicializingForm = false;
+        private DateTime licenseExpiredDate = DateTime.MinValue;
+        private string title;
+        private Random rnd = new Random();
+
+        private string cnfPohodaExe = "";
+        private string cnfMoneyS3Exe = "";
+        private string cnfMS3SeznamZkratekPDP = "";
+
+        // bankovni prikazy: davky po max. 40 polozkach a jejich soucty v halerich
+        private List<List<string>> kpcItems = new List<List<string>>();
+        private List<double> kpcSum = new List<double>();
+
+        // adresare: IC -> id adresy
+        private Dictionary<string, string> adresarDict = new Dictionary<string, string>();
+        private Dictionary<string, string> adresarDictFB = new Dictionary<string, string>();
+        private Dictionary<string, string> adresarDictMS3 = new Dictionary<string, string>();
+        private Dictionary<string, Dictionary<string, string>> adresarzAresu = new Dictionary<string, Dictionary<string, string>>();
+
+        private Dictionary<string, Dictionary<string, string>> cmbUcetniJednDict = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbUcetniJednDictFB = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbUcetniJednDictMS3 = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbPredkontaceDict = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbPredkontaceDictFB = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbPredkontaceDictMS3 = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbCleneniDPHDict = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbCleneniDPHDictMS3 = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbStitkyDict = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, Dictionary<string, string>> cmbStitkyDictFB = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, string> comboItems = new Dictionary<string, string>();
+        private Dictionary<string, string> comboItemsFB = new Dictionary<string, string>();
+        private Dictionary<string, string> comboItemsMS3 = new Dictionary<string, string>();
+
+        private ApiContext IDOKapiContext = null;
+        private ApiExplorer IDOKapiExplorer = null;
+
+        public ScanResultForm ScanResultForm;
+        public QRKodyForm QRKodyForm;
+        public logForm logForm;
+
+        public Form1()
+        {
+            InitializeComponent();
+            title = Text;
+
+            cmbReaders.DisplayMember = "Value";
+            cmbReaders.ValueMember = "Key";
+            cmbReaders.Items.Add(new KeyValuePair<string, string>(Readers_NONE, "Žádná"));
+            cmbReaders.Items.Add(new KeyValuePair<string, string>(Readers_QRDROID, "Mobil - QR Droid (CSV)"));
+            cmbReaders.Items.Add(new KeyValuePair<string, string>(Readers_USB, "USB čtečka"));
+            cmbReaders.Items.Add(new KeyValuePair<string, string>(Readers_BT, "Bluetooth čtečka"));
+
+            cmbDoWithPDFFiles.DisplayMember = "Value";
+            cmbDoWithPDFFiles.ValueMember = "Key";
+            cmbDoWithPDFFiles.Items.Add(new KeyValuePair<string, string>(DoWithPDFFiles_NOTHING, "Nic nedělat"));
+            cmbDoWithPDFFiles.Items.Add(new KeyValuePair<string, string>(DoWithPDFFiles_DELETESUCCESS, "Smazat úspěšně zpracované soubory"));
+            cmbDoWithPDFFiles.Items.Add(new KeyValuePair<string, string>(DoWithPDFFiles_DELETEALL, "Smazat všechny soubory"));
+
+            ApiContext.BaseUrl = Properties.Settings.Default.IdokladURL;
+            ScanResultForm = new ScanResultForm();
+            QRKodyForm = new QRKodyForm();
+            logForm = new logForm();
+        }
+
     private void button1_Click(object sender, EventArgs e)
 		{
 				Boolean pdfOrLider = false;
@@ -1867,6 +1998,72 @@ namespace QRCodeScanner
 									"Prosím zkontrolujte, zda adresář " + adresar + " existuje a zda v něm máte oprávnění číst soubory.",
 									"Nelze číst soubory v adresáři", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
+		}
+
+		private System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
+
+		/// <summary>
+		/// Zobrazi text stavu a posune progressBar1 o jeden krok; done ukonci prubeh.
+		/// </summary>
+		private void setActionStatus(string text, bool done = false)
+		{
+			lblStatus.Text = text;
+			if (done)
+			{
+				progressBar1.Value = progressBar1.Maximum;
+			}
+			else if (progressBar1.Value < progressBar1.Maximum)
+			{
+				progressBar1.PerformStep();
+			}
+			lblStatus.Refresh();
+			progressBar1.Refresh();
+		}
+
+		private void StartTimer()
+		{
+			stopwatch.Restart();
+		}
+
+		private void StopTimer(string label, bool restart = false)
+		{
+			logger.Info("Cas " + label + ": " + stopwatch.ElapsedMilliseconds + " ms");
+			if (restart)
+			{
+				stopwatch.Restart();
+			}
+			else
+			{
+				stopwatch.Stop();
+			}
+		}
+
+		/// <summary>
+		/// Hleda QR kod v obrazku: mode 1 ZXing, mode 3 druhy dekoder (Spire.Barcode). Nenalezeno = null.
+		/// </summary>
+		private Result GetBarCode(Image img, int mode)
+		{
+			Bitmap bmp = img as Bitmap ?? new Bitmap(img);
+			if (mode == 3)
+			{
+				string[] texts = BarcodeScanner.Scan(bmp);
+				return texts.Length > 0 ? new Result(texts[0], null, null, BarcodeFormat.QR_CODE) : null;
+			}
+			BarcodeReader reader = new BarcodeReader();
+			reader.Options.PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.QR_CODE };
+			reader.Options.TryHarder = true;
+			return reader.Decode(bmp);
+		}
+
+		/// <summary>
+		/// Ulozi kazdy QR kod ze ctecky do vlastniho textoveho souboru (kod na prvnim radku), v poradi zadani.
+		/// </summary>
+		private void SaveQrCodesToTextFiles(List<string> codes)
+		{
+			for (int i = 0; i < codes.Count; i++)
+			{
+				File.WriteAllText(Path.Combine(TXTFilesFolderFromQR, "kod_" + (i + 1).ToString("0000") + ".txt"), codes[i].Trim() + Environment.NewLine);
+			}
 		}
 	}
 }
