@@ -6,4 +6,6 @@ cd "$(dirname "$0")/.."
 dotnet build tests/QRCodeScanner.Tests -v q -nologo
 export HOME="$(mktemp -d)" MONO_IOMAP=all
 export XDG_CONFIG_HOME="$HOME/.config" XDG_DATA_HOME="$HOME/.local/share"
+# QRCS_TEST_PORT moves the stand-in servers off the default port 5089
+[ -z "${QRCS_TEST_PORT:-}" ] || sed -i "s/127.0.0.1:[0-9]*/127.0.0.1:$QRCS_TEST_PORT/" tests/QRCodeScanner.Tests/bin/Debug/net48/QRCodeScanner.Tests.exe.config
 mono tests/QRCodeScanner.Tests/bin/Debug/net48/QRCodeScanner.Tests.exe "$@"

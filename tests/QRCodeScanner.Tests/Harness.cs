@@ -77,12 +77,13 @@ namespace QRCodeScanner.Tests
         }
 
         static Process servers;
+        public static string ServersUrl = QRCodeScanner.Properties.Settings.Default.WebURL;
 
-        /// <summary>The stand-in servers (ARES, FlexiBee, iDoklad, vendor web) on 127.0.0.1:5089, as App.config points at.</summary>
+        /// <summary>The stand-in servers (ARES, FlexiBee, iDoklad, vendor web) on 127.0.0.1, at the port App.config points at.</summary>
         public static void Servers()
         {
             if (servers != null && !servers.HasExited) return;
-            servers = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(BinDir, "Servers.exe") + "\" 5089") { UseShellExecute = false, RedirectStandardOutput = true });
+            servers = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(BinDir, "Servers.exe") + "\" " + new Uri(ServersUrl).Port) { UseShellExecute = false, RedirectStandardOutput = true });
             servers.StandardOutput.ReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { servers.Kill(); } catch { } };
         }
