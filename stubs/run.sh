@@ -8,9 +8,12 @@ dotnet build tests/QRCodeScanner.Tests -v q -nologo
 rm -rf out/run && mkdir -p out/run && cp -r tests/QRCodeScanner.Tests/bin/Debug/net48/. out/run/
 sed -i -e 's#https://ares.gov.cz/#http://127.0.0.1:5089/#' -e 's#https://app.idoklad.cz#http://127.0.0.1:5089#' \
        -e 's#http://www.invoice-scanner.example/#http://127.0.0.1:5089/#' out/run/QRCodeScanner.exe.config
+# pohoda.exe in a folder registered as Pohoda's install location (HKLM uninstall entry), where Form1_Load looks
+mkdir -p out/STORMWARE/POHODA && cp -r stubs/Pohoda/bin/Debug/net48/. out/STORMWARE/POHODA/
+csharp -e 'var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall\POHODA"); k.SetValue("InstallLocation", "'"$(pwd)/out/STORMWARE/POHODA"'"); k.Close();'
 mono out/run/Servers.exe 5089 & servers=$!
 trap 'kill $servers 2>/dev/null || true' EXIT
 export MONO_IOMAP=all
-echo "Pohoda: folder $(pwd)/out/run (pohoda.exe), user Admin, password heslo"
+echo "Pohoda: folder $(pwd)/out/STORMWARE/POHODA (pohoda.exe), user Admin, password heslo"
 echo "Money S3: program $(pwd)/out/run/MoneyS3.exe; FlexiBee: http://127.0.0.1:5089/ admin/flexi123"
 mono out/run/QRCodeScanner.exe
