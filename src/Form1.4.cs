@@ -302,8 +302,38 @@ namespace QRCodeScanner
             }
         }
 
+        /// <summary>
+        /// nacteni adresare z FlexiBee: IC -> kod adresy, z faktury se pak na adresu odkazuje pres code:
+        /// </summary>
         private void nactiFBAdresar(string dbNazev)
         {
+            logger.Info("nacteni adresare FB");
+
+            adresarDictFB.Clear();
+            try
+            {
+                string data = readFBData("c/" + dbNazev + "/adresar.xml?limit=0&detail=custom:kod,ic", Method.GET, dbNazev, null, true);
+                if (!string.IsNullOrEmpty(data))
+                {
+                    foreach (XElement item in XDocument.Parse(data).Root.Descendants("adresar"))
+                    {
+                        string kod = (string)item.Element("kod");
+                        string ic = (string)item.Element("ic");
+
+                        if (!string.IsNullOrEmpty(ic) && !string.IsNullOrEmpty(kod))
+                        {
+                            adresarDictFB[ic.Trim()] = kod;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("Chyba pri nacitani adresare pro FB ucetni jednotku " + dbNazev + " z FB, chyba :" + ex.Message);
+                throw new Exception(ex.Message);
+            }
+
+            logger.Info("konec nacteni adresare FB, pocet adres: " + adresarDictFB.Count);
         }
 
         /// <summary>
