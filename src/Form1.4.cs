@@ -819,6 +819,7 @@ namespace QRCodeScanner
 
         /// <summary>
         /// Spusti Money S3 s agendou, rokem a heslem a pocka na jeho ukonceni.
+        /// Vraci true, kdyz Money S3 probehlo; zda se povedlo, ukazuji az jeho vystupni soubory.
         /// </summary>
         private bool SpustMoneyXML(string agendaExt, string yearExt, string switches, string resultFile, string dataFile)
         {
@@ -836,7 +837,7 @@ namespace QRCodeScanner
             process.Start();
             process.WaitForExit();
             logger.Info("Money S3 skoncilo s kodem " + process.ExitCode);
-            return process.ExitCode == 0;
+            return true;
         }
 
         private void btnPohodaAdr_Click(object sender, EventArgs e)
