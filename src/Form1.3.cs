@@ -490,13 +490,10 @@ namespace QRCodeScanner
                                     // unknown IC, a network fault or bad JSON all end in the catch
                                     // below, and then nothing is cached, so the next scan tries
                                     // again.
-                                    string myvbas = webClient.DownloadString(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele);
-                                    // The downloaded text is re-encoded to windows-1250 bytes and
-                                    // then decoded as UTF-8. This only changes the string when
-                                    // WebClient decoded the response with a different encoding
-                                    // than the server used.
-                                    var aresEncoding = System.Text.Encoding.GetEncoding("windows-1250");
-                                    JObject myvbasjson = JObject.Parse(System.Text.Encoding.UTF8.GetString(aresEncoding.GetBytes(myvbas)));
+                                    // The reply is JSON in UTF-8, so its bytes are decoded as
+                                    // UTF-8 whatever charset WebClient would have picked.
+                                    string myvbas = System.Text.Encoding.UTF8.GetString(webClient.DownloadData(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele));
+                                    JObject myvbasjson = JObject.Parse(myvbas);
 
                                     if (myvbasjson != null)
                                     {
