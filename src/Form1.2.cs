@@ -150,6 +150,10 @@ namespace QRCodeScanner
                 errorProvider1.SetError(txtAccountNrPrefix, "");
             }
 
+            if (!accountnrOk || !accountnrprefixOk)
+            {
+                return;
+            }
 
 
 
