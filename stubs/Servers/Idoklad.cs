@@ -1,6 +1,6 @@
 // Stand-in part of the Servers program (see Program.cs): iDoklad REST API v2 – client-credentials token,
-// agenda contact, contacts, received/issued/proforma invoices and their attachments, kept in memory and
-// seeded from idoklad.json. Not the real service.
+// agenda contact, contacts, received/issued/proforma invoices and their attachments (GET {kind} lists
+// them), kept in memory and seeded from idoklad.json. Not the real service.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -64,6 +64,10 @@ namespace Servers
                 Json(ctx, 200, Contact(new JObject(), (JObject)data["Agenda"]));
             else if (method == "GET" && seg.Length == 2 && Is(res, "Contacts") && Is(seg[1], "Default"))
                 Json(ctx, 200, Contact(new JObject { ["Id"] = 0 }, new JObject()));
+            else if (method == "GET" && seg.Length == 2 && Is(res, "Contacts") && int.TryParse(seg[1], out int cid) && contacts.ContainsKey(cid))
+                Json(ctx, 200, contacts[cid]);
+            else if (method == "GET" && seg.Length == 1 && DocumentKinds.Any(k => Is(k, res)))
+                Json(ctx, 200, new JArray(documents[DocumentKinds.First(k => Is(k, res))].Values));
             else if (method == "POST" && seg.Length == 1 && Is(res, "Contacts"))
                 CreateContact(ctx);
             else if (method == "POST" && seg.Length == 1 && DocumentKinds.Any(k => Is(k, res)))
