@@ -903,9 +903,14 @@ namespace QRCodeScanner
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
                     fileName.Text = dlg.SelectedPath;
-                    PDFFilesFolder = fileName.Text;
                 }
             }
+        }
+
+        // Adresar s fakturami pro sken (PDFFilesFolder) plati hned, at je vybran nebo napsan.
+        private void fileName_TextChanged(object sender, EventArgs e)
+        {
+            PDFFilesFolder = fileName.Text;
         }
 
         private void btnQRResult_Click(object sender, EventArgs e)

@@ -997,6 +997,7 @@ namespace QRCodeScanner
             this.fileName.Location = new System.Drawing.Point(150, 47);
             this.fileName.Name = "fileName";
             this.fileName.Size = new System.Drawing.Size(360, 20);
+            this.fileName.TextChanged += new System.EventHandler(this.fileName_TextChanged);
             // 
             // btnFileName
             // 

@@ -15,5 +15,5 @@ mono out/run/Servers.exe 5089 & servers=$!
 trap 'kill $servers 2>/dev/null || true' EXIT
 export MONO_IOMAP=all
 echo "Pohoda: folder $(pwd)/out/STORMWARE/POHODA (pohoda.exe), user Admin, password heslo"
-echo "Money S3: program $(pwd)/out/run/MoneyS3.exe; FlexiBee: http://127.0.0.1:5089/ admin/flexi123"
+echo "Money S3: program $(pwd)/out/run/MoneyS3.exe; FlexiBee: http://127.0.0.1:5089/ admin/flexi123; iDoklad: qrscanner-client-id / qrscanner-client-secret"
 mono out/run/QRCodeScanner.exe

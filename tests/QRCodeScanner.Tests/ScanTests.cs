@@ -52,7 +52,6 @@ namespace QRCodeScanner.Tests
             foreach (string file in files)
                 File.Copy(Path.Combine(H.BinDir, "data", "scan", file), Path.Combine(dir, file));
             H.Get<TextBox>(f, "fileName").Text = dir;
-            H.Set(f, "PDFFilesFolder", dir);
             return dir;
         }
 
