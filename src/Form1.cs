@@ -968,6 +968,7 @@ namespace QRCodeScanner
 							// vytazeni ISDOC priloh z PDF souboru
 							foreach (System.IO.FileInfo fi3 in diTop.EnumerateFiles("*.pdf"))
 							{
+								Boolean isdocFound = false;
 								try {
 									Boolean embeddedFound = false;
 									// The PDF attachment pass runs before the ISDOC loop, so the
@@ -990,6 +991,7 @@ namespace QRCodeScanner
 													if (entry.Value != null)
 													{
 														embeddedFound = EvaluateDataFile(entry.Value, diTop.FullName, fi3.Name);
+														isdocFound = isdocFound || embeddedFound;
 													}
 												}
 												if (!embeddedFound)
@@ -1002,7 +1004,7 @@ namespace QRCodeScanner
 															if (annotation is FileAttachment && annotation != null)
 															{
 																FileAttachment fileAttachment = (FileAttachment)(object)annotation;
-																EvaluateDataFile(fileAttachment.DataFile, diTop.FullName, fi3.Name);
+																isdocFound = EvaluateDataFile(fileAttachment.DataFile, diTop.FullName, fi3.Name) || isdocFound;
 															}
 														}
 													}
@@ -1014,6 +1016,14 @@ namespace QRCodeScanner
 								}
 								catch (Exception) {
 
+								}
+								// A PDF that gave no ISDOC attachment is reported in the grid.
+								if (!isdocFound)
+								{
+									ScanResultForm.dataGridView1.Rows.Add(fi3.Name, "Nenalezen", "", "V PDF souboru nebyla nalezena příloha ISDOC.", "");
+									int lastIndex = ScanResultForm.dataGridView1.RowCount - 1;
+									ScanResultForm.dataGridView1.Rows[lastIndex].Cells[0].Style.ForeColor = Color.Red;
+									ScanResultForm.dataGridView1.Rows[lastIndex].Cells[0].Style.Font = new Font(ScanResultForm.dataGridView1.Font, FontStyle.Bold);
 								}
 							}
 							// On Windows a trailing "?" in a search pattern matches zero or one
