@@ -876,9 +876,14 @@ namespace QRCodeScanner
             if (folderBrowserDialogPohodaAdr.ShowDialog(this) == DialogResult.OK)
             {
                 txtAdrPohoda.Text = folderBrowserDialogPohodaAdr.SelectedPath;
-                cnfPohodaExe = Path.Combine(txtAdrPohoda.Text, "pohoda.exe");
                 logger.Info("Vybran adresar Pohody " + txtAdrPohoda.Text);
             }
+        }
+
+        // pohoda.exe se hleda v adresari Pohody, at je vybran nebo napsan.
+        private void txtAdrPohoda_TextChanged(object sender, EventArgs e)
+        {
+            cnfPohodaExe = Path.Combine(txtAdrPohoda.Text, "pohoda.exe");
         }
 
         /// <summary>

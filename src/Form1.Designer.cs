@@ -313,6 +313,7 @@ namespace QRCodeScanner
             this.txtAdrPohoda.Location = new System.Drawing.Point(130, 9);
             this.txtAdrPohoda.Name = "txtAdrPohoda";
             this.txtAdrPohoda.Size = new System.Drawing.Size(300, 20);
+            this.txtAdrPohoda.TextChanged += new System.EventHandler(this.txtAdrPohoda_TextChanged);
             // 
             // btnPohodaAdr
             // 
@@ -986,11 +987,10 @@ namespace QRCodeScanner
             // 
             // lblAdr
             // 
-            this.lblAdr.Location = new System.Drawing.Point(10, 50);
+            this.lblAdr.Location = new System.Drawing.Point(10, 43);
             this.lblAdr.Name = "lblAdr";
-            this.lblAdr.Size = new System.Drawing.Size(135, 15);
+            this.lblAdr.Size = new System.Drawing.Size(138, 30);
             this.lblAdr.Text = "Adresář s fakturami:";
-            this.lblAdr.AutoSize = true;
             // 
             // fileName
             // 
@@ -1009,11 +1009,10 @@ namespace QRCodeScanner
             // 
             // lblDoWithPDF
             // 
-            this.lblDoWithPDF.Location = new System.Drawing.Point(10, 80);
+            this.lblDoWithPDF.Location = new System.Drawing.Point(10, 74);
             this.lblDoWithPDF.Name = "lblDoWithPDF";
-            this.lblDoWithPDF.Size = new System.Drawing.Size(135, 15);
+            this.lblDoWithPDF.Size = new System.Drawing.Size(138, 30);
             this.lblDoWithPDF.Text = "Po zpracování:";
-            this.lblDoWithPDF.AutoSize = true;
             // 
             // cmbDoWithPDFFiles
             // 
