@@ -30,61 +30,43 @@ namespace IdokladSdk.ApiModels
         public decimal Amount { get; set; }
     }
 
-    public class IssuedInvoiceItemWrite
+    public class IssuedInvoiceItemWrite : ReceivedInvoiceItemCreate
     {
-        [Required] public string Name { get; set; }
-        public PriceTypeEnum PriceType { get; set; }
-        public VatRateTypeEnum VatRateType { get; set; }
-        public decimal UnitPrice { get; set; }
-        public decimal Amount { get; set; }
     }
 
-    public class ReceivedInvoiceCreate
+    /// <summary>Fields that the received, issued and proforma invoice models share.</summary>
+    public abstract class InvoiceWrite
     {
-        [Required] public int SupplierId { get; set; }
         public string Iban { get; set; }
         public string Swift { get; set; }
         public string Description { get; set; }
         public string OrderNumber { get; set; }
         public string Note { get; set; }
-        public string ReceivedDocumentNumber { get; set; }
         public string VariableSymbol { get; set; }
         [Required] public DateTime DateOfIssue { get; set; }
         public DateTime DateOfMaturity { get; set; }
         public DateTime DateOfTaxing { get; set; }
+    }
+
+    public class ReceivedInvoiceCreate : InvoiceWrite
+    {
+        [Required] public int SupplierId { get; set; }
+        public string ReceivedDocumentNumber { get; set; }
         public DateTime DateOfVatApplication { get; set; }
         [Required] public IEnumerable<ReceivedInvoiceItemCreate> ReceivedInvoiceItems { get; set; }
     }
 
-    public class IssuedInvoiceCreate
+    public class IssuedInvoiceCreate : InvoiceWrite
     {
         [Required] public int PurchaserId { get; set; }
-        public string Iban { get; set; }
-        public string Swift { get; set; }
-        public string Description { get; set; }
-        public string Note { get; set; }
         public string DocumentNumber { get; set; }
-        public string OrderNumber { get; set; }
-        public string VariableSymbol { get; set; }
-        [Required] public DateTime DateOfIssue { get; set; }
-        public DateTime DateOfMaturity { get; set; }
-        public DateTime DateOfTaxing { get; set; }
         [Required] public IEnumerable<IssuedInvoiceItemWrite> IssuedInvoiceItems { get; set; }
     }
 
-    public class ProformaInvoiceCreate
+    public class ProformaInvoiceCreate : InvoiceWrite
     {
         [Required] public int PurchaserId { get; set; }
-        public string Iban { get; set; }
-        public string Swift { get; set; }
-        public string Description { get; set; }
-        public string Note { get; set; }
         public string DocumentNumber { get; set; }
-        public string OrderNumber { get; set; }
-        public string VariableSymbol { get; set; }
-        [Required] public DateTime DateOfIssue { get; set; }
-        public DateTime DateOfMaturity { get; set; }
-        public DateTime DateOfTaxing { get; set; }
         [Required] public IEnumerable<IssuedInvoiceItemWrite> ProformaInvoiceItems { get; set; }
     }
 
@@ -94,9 +76,7 @@ namespace IdokladSdk.ApiModels
         public string DocumentNumber { get; set; }
     }
 
-    public class IssuedInvoiceGet
+    public class IssuedInvoiceGet : ReceivedInvoiceGet
     {
-        public int Id { get; set; }
-        public string DocumentNumber { get; set; }
     }
 }
