@@ -420,6 +420,7 @@ namespace QRCodeScanner
 
         private void btnLocalHelp_Click(object sender, EventArgs e)
         {
+            Help.ShowHelp(this, HELPFILE);
         }
 
         private void linkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

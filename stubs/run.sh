@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts QRCodeScanner with the stand-ins of stubs/: the servers on 127.0.0.1:5089 (ARES, FlexiBee,
 # iDoklad, vendor web), pohoda.exe and MoneyS3.exe. The build is copied to out/run, where the
-# program's addresses (QRCodeScanner.exe.config) point at the servers. Needs a display (DISPLAY).
+# program's addresses (QRCodeScanner.exe.config) point at the servers. Needs a display (DISPLAY);
+# xchm (Debian) shows the help file.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build tests/QRCodeScanner.Tests -v q -nologo
@@ -14,6 +15,8 @@ csharp -e 'var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE
 mono out/run/Servers.exe 5089 & servers=$!
 trap 'kill $servers 2>/dev/null || true' EXIT
 export MONO_IOMAP=all
+# Help (F1, "Nápověda"): Mono's Help.ShowHelp starts $MONO_HELP_VIEWER (default chmsee, not in Debian)
+command -v xchm >/dev/null && export MONO_HELP_VIEWER=xchm
 echo "Pohoda: folder $(pwd)/out/STORMWARE/POHODA (pohoda.exe), user Admin, password heslo"
 echo "Money S3: program $(pwd)/out/run/MoneyS3.exe; FlexiBee: http://127.0.0.1:5089/ admin/flexi123; iDoklad: qrscanner-client-id / qrscanner-client-secret"
 mono out/run/QRCodeScanner.exe

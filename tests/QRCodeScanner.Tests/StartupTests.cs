@@ -1,4 +1,9 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -46,6 +51,29 @@ namespace QRCodeScanner.Tests
                 Assert.Equal(2, H.Get<TabControl>(g, "tabControl2").SelectedIndex);
             }
             finally { g.Close(); }
+        }
+
+        [Fact]
+        public void HelpButtonAndF1AskTheViewerForTheHelpFileBesideTheExe()
+        {
+            // Mono's Help.ShowHelp starts $MONO_HELP_VIEWER with the file: a recorder of its argument here
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "qrcs_help")).FullName;
+            string viewer = Path.Combine(dir, "viewer.sh"), asked = Path.Combine(dir, "asked.txt");
+            File.Delete(asked);
+            File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" >> \"" + asked + "\"\n");
+            Process.Start("chmod", "+x \"" + viewer + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+            Form1 f = H.Start();
+            try
+            {
+                H.Click(f, "btnLocalHelp");
+                H.Call(f, "OnHelpRequested", new HelpEventArgs(Point.Empty));
+                for (int i = 0; i < 50 && (!File.Exists(asked) || File.ReadAllLines(asked).Length < 2); i++) Thread.Sleep(100);
+                string chm = Path.Combine(H.BinDir, "Napoveda", "napoveda.chm");
+                Assert.Equal(new[] { chm, chm }, File.ReadAllLines(asked));
+                Assert.True(File.Exists(chm));
+            }
+            finally { f.Close(); Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null); }
         }
     }
 }
