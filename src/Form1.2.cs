@@ -11,14 +11,14 @@ namespace QRCodeScanner
 {
     public partial class Form1 : Form
     {
-        private float ConvertElementToFloat(XElement el)
+        private decimal ConvertElementToFloat(XElement el)
         {
-            float value = 0;
+            decimal value = 0;
             try
             {
                 // A failed parse is not an exception. TryParse leaves value at 0, so unparsable
                 // text also returns 0.
-                float.TryParse((string)el, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out value);
+                decimal.TryParse((string)el, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out value);
             }
             catch (Exception ex)
             {
@@ -203,7 +203,7 @@ namespace QRCodeScanner
 
             }
         }
-        private string ConvertFloatToDot(float value, bool rounding)
+        private string ConvertFloatToDot(decimal value, bool rounding)
         {
             string str = "";
             if (rounding)
@@ -226,22 +226,22 @@ namespace QRCodeScanner
         /// <summary>
         /// Only 0, 10, 15 and 21 map to a rate name. Any other rate returns "".
         /// </summary>
-        private string GetVATPercent(float nr)
+        private string GetVATPercent(decimal nr)
         {
             string str = "";
-            if (nr == 10f)
+            if (nr == 10m)
             {
                 str = "third";
             }
-            else if (nr == 15f)
+            else if (nr == 15m)
             {
                 str = "low";
             }
-            else if (nr == 21f)
+            else if (nr == 21m)
             {
                 str = "high";
             }
-            else if (nr == 0f)
+            else if (nr == 0m)
             {
                 str = Readers_NONE;
             }
@@ -364,8 +364,8 @@ namespace QRCodeScanner
             {
                 logger.Info("Je zadano normalni cislo uctu " + accnoiban);
                 string[] strArray5 = accnoiban.Split('/');
-                // This expects "number/bank". Text without '/' has no second element.
-                string str33 = strArray5[0]; string str55 = strArray5[1]; string str34 = ""; string str35 = "";
+                // This expects "number/bank". Text without '/' has no bank code and is refused below.
+                string str33 = strArray5[0]; string str55 = strArray5.Length > 1 ? strArray5[1] : ""; string str34 = ""; string str35 = "";
                 if (str33.IndexOf('-') >= 0)//predcisli
                 {
                     string[] strAr = str33.Split('-');
@@ -378,7 +378,7 @@ namespace QRCodeScanner
                     str35 = str33;
                 }
 
-                if (str55.Length > 4 || str34.Length > 6 || str35.Length > 10)
+                if (str55 == "" || str55.Length > 4 || str34.Length > 6 || str35.Length > 10)
                 {
                     logger.Error("ucet neni spravne. kodBanky: " + str55 + "; predcisli: " + str34 + "; ucet: " + str35 + "");
                     chybaKPC = false;
@@ -426,7 +426,7 @@ namespace QRCodeScanner
             }
             // The amount becomes hundredths. For example, "1234.5" becomes 123450. A missing AM
             // arrives here as "0" through GetValue type 1.
-            float num = float.Parse(PayableAmount == null ? "0" : PayableAmount, System.Globalization.CultureInfo.InvariantCulture.NumberFormat) * 100f;
+            double num = double.Parse(PayableAmount == null ? "0" : PayableAmount, System.Globalization.CultureInfo.InvariantCulture.NumberFormat) * 100;
             PayableAmount = num.ToString("0").Replace(System.Globalization.CultureInfo.GetCultureInfo("cs-CZ").NumberFormat.NumberDecimalSeparator, string.Empty);
             // ICZ holds X-KS. It is forced to exactly 4 characters, keeping the last four or
             // padding with zeros, and is then joined after the 4-digit bank code.

@@ -481,18 +481,23 @@ namespace QRCodeScanner
                                     // TLS 1.2 is not enabled by default.
                                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-                                    WebClient webClient = new WebClient();
-                                    webClient.Headers.Set("Accept", "*/*");
-                                    webClient.Headers.Set("Accept-Encoding", "gzip, deflate, br");
-                                    webClient.Headers.Set("User-Agent", "PostmanRuntime/7.33.0");
+                                    string myvbas;
+                                    using (WebClient webClient = new WebClient())
+                                    {
+                                        webClient.Headers.Set("Accept", "*/*");
+                                        // WebClient does not decompress, so the reply is asked for
+                                        // uncompressed.
+                                        webClient.Headers.Set("Accept-Encoding", "identity");
+                                        webClient.Headers.Set("User-Agent", "PostmanRuntime/7.33.0");
 
-                                    // The IC goes into the URL path unencoded. A 404 for an
-                                    // unknown IC, a network fault or bad JSON all end in the catch
-                                    // below, and then nothing is cached, so the next scan tries
-                                    // again.
-                                    // The reply is JSON in UTF-8, so its bytes are decoded as
-                                    // UTF-8 whatever charset WebClient would have picked.
-                                    string myvbas = System.Text.Encoding.UTF8.GetString(webClient.DownloadData(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele));
+                                        // The IC goes into the URL path unencoded. A 404 for an
+                                        // unknown IC, a network fault or bad JSON all end in the catch
+                                        // below, and then nothing is cached, so the next scan tries
+                                        // again.
+                                        // The reply is JSON in UTF-8, so its bytes are decoded as
+                                        // UTF-8 whatever charset WebClient would have picked.
+                                        myvbas = System.Text.Encoding.UTF8.GetString(webClient.DownloadData(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele));
+                                    }
                                     JObject myvbasjson = JObject.Parse(myvbas);
 
                                     if (myvbasjson != null)
@@ -679,13 +684,14 @@ namespace QRCodeScanner
                         if (!string.IsNullOrEmpty(dodNazev))
                         {
 
-                            string kodAdresyFlexi = EscapeXMLChars(dodNazev);
-                            // The record code is cut to 20 characters after escaping, so a cut can
-                            // land inside an entity such as "&amp;".
+                            string kodAdresyFlexi = dodNazev;
+                            // The record code is cut to 20 characters before escaping, so a cut
+                            // never lands inside an entity such as "&amp;".
                             if (kodAdresyFlexi.Length > 20)
                             {
                                 kodAdresyFlexi = kodAdresyFlexi.Substring(0, 20);
                             }
+                            kodAdresyFlexi = EscapeXMLChars(kodAdresyFlexi);
                             // create="ok" update="ignore" adds the record only when it is new and
                             // leaves an existing one untouched. Its id "in:<IC>" is the same
                             // reference the invoice's firma element uses.
@@ -864,26 +870,26 @@ namespace QRCodeScanner
                 }
 
                 // soucty zakladu a dane
-                float sumLow = 0f;
-                float sumHigh = 0f;
-                float sumLowTwo = 0f;
-                float fTotalAmount = 0f;
-                float fVatNone = 0f;
+                decimal sumLow = 0m;
+                decimal sumHigh = 0m;
+                decimal sumLowTwo = 0m;
+                decimal fTotalAmount = 0m;
+                decimal fVatNone = 0m;
                 // Amounts are parsed with the invariant culture because the QR code uses a dot as
                 // the decimal separator. Missing values count as 0. One bad value makes the catch
                 // set every sum to zero.
                 try
                 {
-                    fTotalAmount = float.Parse(string.IsNullOrEmpty(totalAmount) ? "0" : totalAmount, CultureInfo.InvariantCulture.NumberFormat);
-                    fVatNone = float.Parse(string.IsNullOrEmpty(vatNoneRate) ? "0" : vatNoneRate, CultureInfo.InvariantCulture.NumberFormat);
-                    // The VAT amounts are checked only for null, not for empty, so an empty string
-                    // throws here and zeroes all the sums.
-                    sumLow = float.Parse(string.IsNullOrEmpty(vatLowBase) ? "0" : vatLowBase, CultureInfo.InvariantCulture.NumberFormat) + float.Parse(vatLowValue == null ? "0" : vatLowValue, CultureInfo.InvariantCulture.NumberFormat);
-                    sumHigh = float.Parse(string.IsNullOrEmpty(vatHighBase) ? "0" : vatHighBase, CultureInfo.InvariantCulture.NumberFormat) + float.Parse(vatHighValue == null ? "0" : vatHighValue, CultureInfo.InvariantCulture.NumberFormat);
-                    sumLowTwo = float.Parse(string.IsNullOrEmpty(vatLowtwoBase) ? "0" : vatLowtwoBase, CultureInfo.InvariantCulture.NumberFormat) + float.Parse(vatLowTwoValue == null ? "0" : vatLowTwoValue, CultureInfo.InvariantCulture.NumberFormat);
-                    // float.ToString follows the current culture. On a Czech system the decimal
-                    // comma is swapped for a dot, so 1210.5 is written as "1210.5" and not
-                    // "1210,5".
+                    fTotalAmount = decimal.Parse(string.IsNullOrEmpty(totalAmount) ? "0" : totalAmount, CultureInfo.InvariantCulture.NumberFormat);
+                    fVatNone = decimal.Parse(string.IsNullOrEmpty(vatNoneRate) ? "0" : vatNoneRate, CultureInfo.InvariantCulture.NumberFormat);
+                    // The VAT amounts are checked only for null; GetValue already gives "0" for a
+                    // missing or empty amount.
+                    sumLow = decimal.Parse(string.IsNullOrEmpty(vatLowBase) ? "0" : vatLowBase, CultureInfo.InvariantCulture.NumberFormat) + decimal.Parse(vatLowValue == null ? "0" : vatLowValue, CultureInfo.InvariantCulture.NumberFormat);
+                    sumHigh = decimal.Parse(string.IsNullOrEmpty(vatHighBase) ? "0" : vatHighBase, CultureInfo.InvariantCulture.NumberFormat) + decimal.Parse(vatHighValue == null ? "0" : vatHighValue, CultureInfo.InvariantCulture.NumberFormat);
+                    sumLowTwo = decimal.Parse(string.IsNullOrEmpty(vatLowtwoBase) ? "0" : vatLowtwoBase, CultureInfo.InvariantCulture.NumberFormat) + decimal.Parse(vatLowTwoValue == null ? "0" : vatLowTwoValue, CultureInfo.InvariantCulture.NumberFormat);
+                    // decimal.ToString follows the current culture. On a Czech system the decimal
+                    // comma is swapped for a dot, so 1210.50 is written as "1210.50" and not
+                    // "1210,50".
                     vypocetCastek5 = sumLow.ToString().Replace(CultureInfo.GetCultureInfo("cs-CZ").NumberFormat.NumberDecimalSeparator, ".");
                     vypocetCastek22 = sumHigh.ToString().Replace(CultureInfo.GetCultureInfo("cs-CZ").NumberFormat.NumberDecimalSeparator, ".");
                     vypocetCastek2 = sumLowTwo.ToString().Replace(CultureInfo.GetCultureInfo("cs-CZ").NumberFormat.NumberDecimalSeparator, ".");
@@ -891,26 +897,25 @@ namespace QRCodeScanner
                 catch (Exception ed)
                 {
                     logger.Error("Neco se nepovedlo pri souctu zakladu a dane, chyba: " + ed.Message);
-                    sumLow = 0f;
-                    sumHigh = 0f;
-                    sumLowTwo = 0f;
-                    fTotalAmount = 0f;
-                    fVatNone = 0f;
+                    sumLow = 0m;
+                    sumHigh = 0m;
+                    sumLowTwo = 0m;
+                    fTotalAmount = 0m;
+                    fVatNone = 0m;
                     vypocetCastek5 = "0";
                     vypocetCastek22 = "0";
                     vypocetCastek2 = "0";
                 }
 
                 // soucet pro kontrolu, jestli je spravne zaokrouhleno
-                float scitani = sumLow + sumHigh + sumLowTwo + fVatNone - fTotalAmount;
+                decimal scitani = sumLow + sumHigh + sumLowTwo + fVatNone - fTotalAmount;
 
                 decimal dScitani = 0;
                 decimal dVatNone = 0;
 
                 try
                 {
-                    // Float arithmetic leaves small errors such as 0.0001, so the difference is
-                    // rounded to cents before it is compared with zero.
+                    // The difference is rounded to cents before it is compared with zero.
                     dScitani = decimal.Round((decimal)scitani, 2);
                 }
                 catch (Exception ed)
@@ -1156,7 +1161,7 @@ namespace QRCodeScanner
                         "                            " + dateAccountingTo + "\r\n" +
                         "                            " + predKont + "\r\n" +
                         "                            " + cleneniDPH + "\r\n" +
-                        "                            <inv:text>" + TruncateString(EscapeXMLChars(invoiceText), 235) + "</inv:text>\r\n" +
+                        "                            <inv:text>" + EscapeXMLChars(TruncateString(invoiceText, 235)) + "</inv:text>\r\n" +
                         "                            " + df;
 
 

@@ -772,13 +772,13 @@ namespace QRCodeScanner
                            // null and are dropped.
                            var pohodas = key.GetSubKeyNames()
                                .Select(keyName => key.OpenSubKey(keyName))
-                               .Select(subkey => subkey.GetValue("InstallLocation") as string)
+                               .Select(subkey => { using (subkey) return subkey.GetValue("InstallLocation") as string; })
                                .Where(displayNamem => displayNamem != null && displayNamem.IndexOf("POHODA", StringComparison.OrdinalIgnoreCase) >= 0)
                                .Where(installLocm => installLocm != null && installLocm.IndexOf("STORMWARE", StringComparison.OrdinalIgnoreCase) >= 0);
 
                             // Select never returns null, so pohodas is never null here. The query
                             // is lazy and runs again on each Count() and First() call, which
-                            // reopens every uninstall subkey each time.
+                            // reopens (and closes again) every uninstall subkey each time.
                             if (pohodas != null && pohodas.Count() == 1)
                             {
                                 logger.Info("nasla se prave jedna nainstalovana pohoda");
@@ -822,7 +822,7 @@ namespace QRCodeScanner
                 string bank_codes_dnl = Path.Combine(TmpDirectoryName, BANK_CODES_DNL);
                 // The bank code list is read from a CSV file beside the executable. If the file is
                 // missing, File.OpenRead throws and nothing catches it here, so the rest of the
-                // load is skipped. The reader is never disposed.
+                // load is skipped. The reader is closed once the list is read.
                 StreamReader csv = new StreamReader(File.OpenRead(bank_codes));
                 // This local comboItems hides the Pohoda comboItems field inside this block. Only
                 // the bank combo uses it.
@@ -842,6 +842,7 @@ namespace QRCodeScanner
                         comboItems.Add(values[0], values[0] + " - " + values[1]);
                     }
                 }
+                csv.Close();
                 cmbBankCode.DisplayMember = "Value";
                 cmbBankCode.ValueMember = "Key";
                 cmbBankCode.DataSource = new BindingSource(comboItems, null);

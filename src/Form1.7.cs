@@ -38,10 +38,10 @@ namespace QRCodeScanner
 			switch (VATRateType)
 			{
 				case VatRateTypeEnum.Basic:
-					items = "15 %";
+					items = "21 %";
 					break;
 				case VatRateTypeEnum.Reduced1:
-					items = "21 %";
+					items = "15 %";
 					break;
 				case VatRateTypeEnum.Zero:
 					items = "0 %";

@@ -532,6 +532,7 @@ namespace QRCodeScanner
 										setActionStatus("Zpracovávám soubor " + fi.Name + "...", false);
 									}
 									ActualPDFFile = fi.FullName;
+									PdfiumViewer.PdfDocument zxingDoc3 = null;
 									try
 									{
 										Result result = null;
@@ -539,7 +540,6 @@ namespace QRCodeScanner
 
 										StartTimer();
 										int pageCount = 1;
-										PdfiumViewer.PdfDocument zxingDoc3 = null;
 										if (rbElFakt.Checked) {
 											zxingDoc3 = PdfiumViewer.PdfDocument.Load(fi.FullName);
 											pageCount = zxingDoc3.PageCount;
@@ -900,6 +900,7 @@ namespace QRCodeScanner
 									}
 									catch (Exception ex)
 									{
+										zxingDoc3?.Dispose();
 										ScanResultForm.dataGridView1.Rows.Add(fi.Name, "Chyba", "", ex.Message, "");
 										int lastIndex = ScanResultForm.dataGridView1.RowCount - 1;
 										ScanResultForm.dataGridView1.Rows[lastIndex].Cells[0].Style.ForeColor = Color.Red;
@@ -1052,32 +1053,38 @@ namespace QRCodeScanner
 											isIsdocx = true;
 											logger.Info("ISDOCX  " + fi3.FullName);
 											ZipStorer zip = ZipStorer.Open(fi3.FullName, FileAccess.Read);
-											foreach (ZipStorer.ZipFileEntry entry in zip.ReadCentralDir())
+											try
 											{
-												// Only the first archive entry ending in "isdoc" is
-												// used. If none exists, extractedOK stays false and
-												// xdoc stays null, so the next access fails and the
-												// file is reported through the outer catch.
-												if (entry.FilenameInZip.EndsWith("isdoc", System.StringComparison.OrdinalIgnoreCase))
+												foreach (ZipStorer.ZipFileEntry entry in zip.ReadCentralDir())
 												{
-													//Dekomprimuj
-													fullPathExtractedFile = Path.Combine(ISDocxUnzipFolder, Path.GetFileName(entry.FilenameInZip));
-													extractedOK = zip.ExtractFile(entry, fullPathExtractedFile);
-													break;
+													// Only the first archive entry ending in "isdoc" is
+													// used. If none exists, extractedOK stays false and
+													// xdoc stays null, so the next access fails and the
+													// file is reported through the outer catch.
+													if (entry.FilenameInZip.EndsWith("isdoc", System.StringComparison.OrdinalIgnoreCase))
+													{
+														//Dekomprimuj
+														fullPathExtractedFile = Path.Combine(ISDocxUnzipFolder, Path.GetFileName(entry.FilenameInZip));
+														extractedOK = zip.ExtractFile(entry, fullPathExtractedFile);
+														break;
+													}
 												}
 											}
-											zip.Close();
+											finally
+											{
+												zip.Close();
+											}
 											if (extractedOK) {
 												logger.Info("ISDOCX  uspesne extrahovan do " + fullPathExtractedFile);
-												// Every "&" is replaced before parsing, because a
-												// bare ampersand in the file would otherwise make
-												// XDocument.Parse throw.
-												xdoc = XDocument.Parse(File.ReadAllText(fullPathExtractedFile)?.Replace("&", "&amp;"));
+												// Every bare "&" (one that starts no entity or
+												// character reference) is escaped before parsing,
+												// because it would otherwise make XDocument.Parse throw.
+												xdoc = XDocument.Parse(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(fullPathExtractedFile), "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "&amp;"));
 											}
 										}
 										else
 										{
-											xdoc = XDocument.Parse(File.ReadAllText(fi3.FullName)?.Replace("&", "&amp;"));
+											xdoc = XDocument.Parse(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(fi3.FullName), "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "&amp;"));
 										}
 										
 
@@ -1106,7 +1113,7 @@ namespace QRCodeScanner
 										XElement totalelement = invoice.Element(ns + "LegalMonetaryTotal");
 										XElement paymentelement = invoice.Element(ns + "PaymentMeans");
 										String paymentactualcode = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "PaymentMeansCode");
-										float paymentactualamount = ConvertElementToFloat(paymentelement?.Element(ns + "Payment")?.Element(ns + "PaidAmount"));
+										decimal paymentactualamount = ConvertElementToFloat(paymentelement?.Element(ns + "Payment")?.Element(ns + "PaidAmount"));
 										String paymentactualdate = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "Details")?.Element(ns + "PaymentDueDate");
 										String paymentactualvarsymbol = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "Details")?.Element(ns + "VariableSymbol");
 										String paymentactualconstsymbol = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "Details")?.Element(ns + "ConstantSymbol");
@@ -1323,8 +1330,8 @@ namespace QRCodeScanner
 										// Both maps are keyed by the rate string from
 										// GetVATPercent, so item, deposit and TaxTotal values for
 										// the same rate fall into the same bucket.
-										Dictionary<string, float> dict = new Dictionary<string, float>();
-										Dictionary<string, float> dict2 = new Dictionary<string, float>();
+										Dictionary<string, decimal> dict = new Dictionary<string, decimal>();
+										Dictionary<string, decimal> dict2 = new Dictionary<string, decimal>();
 
 
 										String invLine = "";
@@ -1366,13 +1373,13 @@ namespace QRCodeScanner
 													itemNote = itemNote + (!String.IsNullOrEmpty(itemNote) ? "; " : "") + itemVATNote;
 												}
 												String itemUnit = (string)itemElement.Element(ns + "InvoicedQuantity")?.Attribute("unitCode");
-												float itemQuantity = ConvertElementToFloat( itemElement.Element(ns + "InvoicedQuantity"));
+												decimal itemQuantity = ConvertElementToFloat( itemElement.Element(ns + "InvoicedQuantity"));
 												Boolean VATCalcMethod = (bool)itemElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "VATCalculationMethod");
-												float VATPercent = ConvertElementToFloat(itemElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
+												decimal VATPercent = ConvertElementToFloat(itemElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
 												String inv_vatPercent = GetVATPercent(VATPercent);
 												String unitPrice = "";
-												float PriceUnit = ConvertElementToFloat(itemElement.Element(ns + "UnitPrice"));
-												float PriceTaxInclusiveUnit = ConvertElementToFloat(itemElement.Element(ns + "UnitPriceTaxInclusive"));
+												decimal PriceUnit = ConvertElementToFloat(itemElement.Element(ns + "UnitPrice"));
+												decimal PriceTaxInclusiveUnit = ConvertElementToFloat(itemElement.Element(ns + "UnitPriceTaxInclusive"));
 												String PriceUnitStr = (string)itemElement.Element(ns + "UnitPrice");
 												String PriceTaxInclusiveUnitStr = (string)itemElement.Element(ns + "UnitPriceTaxInclusive");
 
@@ -1389,19 +1396,19 @@ namespace QRCodeScanner
 												String priceVAT = (string)itemElement.Element(ns + "LineExtensionTaxAmount");
 												String priceWithVAT = (string)itemElement.Element(ns + "LineExtensionAmountTaxInclusive");
 
-												float VATPrice = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionAmount"));
-												float VATPriceTaxAmount = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionTaxAmount"));
-												float VATPriceTaxAmountInclusive = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionAmountTaxInclusive"));
+												decimal VATPrice = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionAmount"));
+												decimal VATPriceTaxAmount = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionTaxAmount"));
+												decimal VATPriceTaxAmountInclusive = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionAmountTaxInclusive"));
 	
 												//Zaokrouhleni v ramci polozky
 												if (itemQuantity == 0 && PriceUnit == 0 && VATPrice == VATPriceTaxAmountInclusive && VATPercent> 0) {
 													itemNote = itemNote + (!String.IsNullOrEmpty(itemNote) ? "; " : "") + "Zřejmě zaokrouhlení se špatnou sazbou DPH.";
 												}
 
-												float tmp = 0;
-												float newval = VATPrice;
+												decimal tmp = 0;
+												decimal newval = VATPrice;
 	
-												//Je to dict s RateVAT (string) a SumVAT (float)
+												//Je to dict s RateVAT (string) a SumVAT (decimal)
 												//vypoctena celkova cena DPH podle sazby DPH
 												if (dict.TryGetValue(inv_vatPercent, out tmp)) { newval = newval + tmp; }
 												// dict holds the summed net base per VAT-rate
@@ -1476,11 +1483,11 @@ namespace QRCodeScanner
 												String itemVarSymbol = (string)taxElement.Element(ns + "VariableSymbol");
 
 												
-												float taxableamount = ConvertElementToFloat(taxElement.Element(ns + "TaxableDepositAmount"));
-												float taxinclamount = ConvertElementToFloat(taxElement.Element(ns + "TaxInclusiveDepositAmount"));
+												decimal taxableamount = ConvertElementToFloat(taxElement.Element(ns + "TaxableDepositAmount"));
+												decimal taxinclamount = ConvertElementToFloat(taxElement.Element(ns + "TaxInclusiveDepositAmount"));
 
 												Boolean VATCalcMethod = (bool)taxElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "VATCalculationMethod");
-												float VATPercent = ConvertElementToFloat(taxElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
+												decimal VATPercent = ConvertElementToFloat(taxElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
 
 												String addnote = "";
 												// Deposits can arrive with either sign. The
@@ -1501,12 +1508,12 @@ namespace QRCodeScanner
 												// TaxInclusiveDepositAmount 121 and
 												// TaxableDepositAmount 100 give VATPrice 21, so dict
 												// gets -100 and dict2 gets -21 for that rate.
-												float VATPrice = taxinclamount - taxableamount;
+												decimal VATPrice = taxinclamount - taxableamount;
 
 												String inv_vatPercent = GetVATPercent(VATPercent);
 
-												float tmp = 0;
-												float newval = -1*taxableamount;
+												decimal tmp = 0;
+												decimal newval = -1*taxableamount;
 												if (dict.TryGetValue(inv_vatPercent, out tmp)) { newval = newval + tmp; }
 												dict[inv_vatPercent] = newval;
 
@@ -1561,14 +1568,14 @@ namespace QRCodeScanner
 										}
 
 										//@@ 100618 - misto odpoctu zaloh se v ISDOC data odectly zalohy z konce platby VATPayableAmount, ber pak do uvahy jen ccelkovou hodnotu a neodcitej polozky
-										float sumdeps = 0;
+										decimal sumdeps = 0;
 										if (nontaxedelement != null)
 										{
 											foreach (XElement taxElement in nontaxedelement.Descendants(ns + "NonTaxedDeposit"))
 											{
 												String itemIdCislo = (string)taxElement.Element(ns + "ID");
 												String itemVarSymbol = (string)taxElement.Element(ns + "VariableSymbol");
-												float amount = ConvertElementToFloat(taxElement.Element(ns + "DepositAmount"));
+												decimal amount = ConvertElementToFloat(taxElement.Element(ns + "DepositAmount"));
 												String noteLoc = "Doklad: " + itemIdCislo + ", Var. symb.: " + itemVarSymbol;
 		
 												if (amount < 0)
@@ -1602,10 +1609,10 @@ namespace QRCodeScanner
 										}
 
 										//@@ 100618-oprava
-										float rounding_sum_deps = 0;
+										decimal rounding_sum_deps = 0;
 										if (totalelement != null)
 										{
-											float paidDepositsAmount = Math.Abs(ConvertElementToFloat(totalelement.Element(ns + "PaidDepositsAmount")));
+											decimal paidDepositsAmount = Math.Abs(ConvertElementToFloat(totalelement.Element(ns + "PaidDepositsAmount")));
 											// Some files report deducted non-taxed deposits only
 											// in PaidDepositsAmount, with no NonTaxedDeposit
 											// items. In that case one 0% deduction line is written
@@ -1668,12 +1675,12 @@ namespace QRCodeScanner
         
 										String invAdVATPercent = GetVATPercent(0);
                                       
-										float tmp3 = 0;
+										decimal tmp3 = 0;
 										// All non-taxed deposits, from items or from the
 										// PaidDepositsAmount fallback, are subtracted from the 0%
 										// base. The 0% VAT bucket is only touched so that the key
 										// exists.
-										float newval3 = -1 * sumdeps;
+										decimal newval3 = -1 * sumdeps;
 
 										if (dict.TryGetValue(invAdVATPercent, out tmp3)) { newval3 = newval3 + tmp3; }
 										dict[invAdVATPercent] = newval3;
@@ -1687,17 +1694,17 @@ namespace QRCodeScanner
 										{
 											foreach (XElement taxSubTotal in taxedelement2.Descendants(ns + "TaxSubTotal"))
 											{
-												float sadzbaDPH = ConvertElementToFloat(taxSubTotal.Element(ns + "TaxCategory")?.Element(ns + "Percent"));
+												decimal sadzbaDPH = ConvertElementToFloat(taxSubTotal.Element(ns + "TaxCategory")?.Element(ns + "Percent"));
 												// The 0% rate is skipped, so the deposits pushed
 												// into that bucket never produce a rounding line.
 												if (sadzbaDPH != 0)
 												{
-													float DifferenceTaxableAmount = ConvertElementToFloat(taxSubTotal.Element(ns + "DifferenceTaxableAmount"));
-													float DifferenceTaxAmount = ConvertElementToFloat(taxSubTotal.Element(ns + "DifferenceTaxAmount"));
+													decimal DifferenceTaxableAmount = ConvertElementToFloat(taxSubTotal.Element(ns + "DifferenceTaxableAmount"));
+													decimal DifferenceTaxAmount = ConvertElementToFloat(taxSubTotal.Element(ns + "DifferenceTaxAmount"));
 
-													float suma_zakladu_dpy = 0;
+													decimal suma_zakladu_dpy = 0;
 													dict.TryGetValue(GetVATPercent(sadzbaDPH), out suma_zakladu_dpy);
-													float suma_czna_DPH = 0;
+													decimal suma_czna_DPH = 0;
 													dict2.TryGetValue(GetVATPercent(sadzbaDPH), out suma_czna_DPH);
 				
 													// The gap between the invoice's own per-rate totals
@@ -1706,13 +1713,12 @@ namespace QRCodeScanner
 													// 1000.00 against a summed base of 999.97 gives a
 													// 0.03 base correction, and the VAT difference is
 													// computed the same way.
-													float rozdzial_zakladu_DPH = DifferenceTaxableAmount - suma_zakladu_dpy;
-													float rozdzial_czna_DPH = DifferenceTaxAmount - suma_czna_DPH;
+													decimal rozdzial_zakladu_DPH = DifferenceTaxableAmount - suma_zakladu_dpy;
+													decimal rozdzial_czna_DPH = DifferenceTaxAmount - suma_czna_DPH;
 
-													// Gaps of 0.01 or less are ignored, which absorbs
-													// float noise from summing. A line is added when
-													// either the base or the VAT gap exceeds this.
-													if (Math.Abs(rozdzial_zakladu_DPH) > 0.01 || Math.Abs(rozdzial_czna_DPH) > 0.01)
+													// Gaps of 0.01 or less are ignored. A line is added
+													// when either the base or the VAT gap exceeds this.
+													if (Math.Abs(rozdzial_zakladu_DPH) > 0.01m || Math.Abs(rozdzial_czna_DPH) > 0.01m)
 													{
 														logger.Info("Dopocitane zaokrouhleni. Zaklad: " + rozdzial_zakladu_DPH + ", DPH: " + rozdzial_czna_DPH + ", sazba: " + sadzbaDPH);
 														invLine = invLine + "\r\n                                                            " +
@@ -1814,7 +1820,7 @@ namespace QRCodeScanner
 												strDueDate + "\r\n                                                " +
                                                 invoice_predkontace + "\r\n                                                " +
                                                 invoice_cleneni_dph + "\r\n" +
-                                                "                                                <inv:text>" + TruncateString(EscapeXMLChars(note), 235) + "</inv:text>\r\n" +
+                                                "                                                <inv:text>" + EscapeXMLChars(TruncateString(note, 235)) + "</inv:text>\r\n" +
                                                 "                                                " + dodavatel;
                                         xml = xml +
                                                 "<inv:paymentType><typ:paymentType>" + payMethod + "</typ:paymentType></inv:paymentType>\r\n" +

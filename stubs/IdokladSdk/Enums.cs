@@ -7,9 +7,9 @@ namespace IdokladSdk.Enums
         Reduced1 = 1,
         Zero = 2,
         Reduced2 = 3,
-        // Older names used by the program: Higher carries the 21 % base, Low 15 %, Low2 10 %.
-        Higher = Reduced1,
-        Low = Basic,
+        // Older names used by the program: Higher is the basic 21 % rate, Low 15 %, Low2 10 %.
+        Higher = Basic,
+        Low = Reduced1,
         Low2 = Reduced2,
     }
 

@@ -3,6 +3,7 @@
 // Not the real services. Usage: Servers.exe [port] (default 5080).
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Text;
 
@@ -43,6 +44,14 @@ namespace Servers
         public static void Send(HttpListenerContext ctx, int status, string contentType, string body)
         {
             byte[] data = Encoding.UTF8.GetBytes(body);
+            // As web servers do, the reply is gzipped when the client says it accepts gzip.
+            if ((ctx.Request.Headers["Accept-Encoding"] ?? "").Contains("gzip"))
+            {
+                var packed = new MemoryStream();
+                using (var gz = new GZipStream(packed, CompressionMode.Compress)) gz.Write(data, 0, data.Length);
+                data = packed.ToArray();
+                ctx.Response.AddHeader("Content-Encoding", "gzip");
+            }
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = contentType + "; charset=utf-8";
             ctx.Response.ContentLength64 = data.Length;

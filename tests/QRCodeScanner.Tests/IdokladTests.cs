@@ -55,6 +55,8 @@ namespace QRCodeScanner.Tests
                     JToken doc = Api(f, "ReceivedInvoices").Single(d => (string)d["DocumentNumber"] == (string)res.Element("cislo"));
                     Assert.Equal(contacts[name], (int)doc["SupplierId"]);
                     Assert.Equal(name + ".pdf", (string)doc["Attachment"]["FileName"]);
+                    // each VAT item is named after the rate of its type (0 basic, 1 first reduced, 2 zero, 3 second reduced)
+                    Assert.All(doc["ReceivedInvoiceItems"], i => Assert.Equal("Sazba " + new[] { "21 %", "15 %", "0 %", "10 %" }[(int)i["VatRateType"]], (string)i["Name"]));
                 }
             }
             finally { f.Close(); }

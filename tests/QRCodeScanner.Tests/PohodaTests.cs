@@ -103,14 +103,19 @@ namespace QRCodeScanner.Tests
             try
             {
                 LoadUnits(f);
+                H.Get<TextBox>(f, "txtAccountNr").Text = "2000145399";
+                H.Get<CheckBox>(f, "chkMakeKPCFile").Checked = true;
                 Scan(f);
                 Assert.Equal(new[] { "OK", "OK" }, f.ScanResultForm.dataGridView1.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value));
+                // the payment order of a.isdoc keeps the cents of its paid amount 231 210.55
+                Assert.Contains(File.ReadAllLines(Path.Combine(H.Get<string>(f, "KPCFIlesDirectoryName"), "banka_import_0.kpc")), l => l.StartsWith("000000-0123456789 23121055 "));
 
-                // a.isdoc: two VAT rates, supplier found in the unit's address book (id 1), Start licence
+                // a.isdoc: two VAT rates (one over 200 000 with its cents), supplier found in the unit's address book (id 1), Start licence
                 XDocument a = XDocument.Load(Path.Combine(Dir("XMLImportFa"), "a.xml"));
                 Assert.Equal("receivedInvoice", (string)a.Descendants(Inv + "invoiceType").Single());
                 Assert.Equal("1", (string)a.Descendants(Inv + "partnerIdentity").Single().Element(Typ + "id"));
-                Assert.Equal(new[] { "high 1000 210", "low 200 30" }, Lines(a).Select(Line));
+                Assert.Equal(new[] { "high 1000 210", "low 200000.48 30000.07" }, Lines(a).Select(Line));
+                Assert.Equal("Papír A4 & obálky", (string)Lines(a).Last().Element(Inv + "text"));
                 Assert.Equal("1Fp", (string)a.Descendants(Inv + "accounting").Single());
                 Assert.StartsWith("Skutecne cislo faktury: FA2025001, skutecny VS: 2025001", (string)a.Descendants(Inv + "note").First());
 

@@ -96,7 +96,7 @@ namespace QRCodeScanner.Tests
                 Assert.Equal("receivedInvoice", Scan.Val(a, "invoiceType"));
                 Assert.Equal("1", Scan.Val(a, "typ:id"));
                 Assert.Equal("2025-02-01|2025-02-01|2025-02-15", Scan.Val(a, "date") + "|" + Scan.Val(a, "dateTax") + "|" + Scan.Val(a, "dateDue"));
-                Assert.Equal("1000.00|210.00|1210", Scan.Val(a, "typ:priceHigh") + "|" + Scan.Val(a, "typ:priceHighVAT") + "|" + Scan.Val(a, "typ:priceHighSum"));
+                Assert.Equal("1000.00|210.00|1210.00", Scan.Val(a, "typ:priceHigh") + "|" + Scan.Val(a, "typ:priceHighVAT") + "|" + Scan.Val(a, "typ:priceHighSum"));
                 Assert.Equal("CZ6508000000192000145399|0800", Scan.Val(a, "typ:accountNo") + "|" + Scan.Val(a, "typ:bankCode"));
                 Assert.Equal("Skutecne cislo faktury: FV2025001, skutecny VS: 2025001", Scan.Val(a, "note"));
                 Assert.Matches("^[0-9]{9}$", Scan.Val(a, "symVar"));
@@ -104,7 +104,7 @@ namespace QRCodeScanner.Tests
 
                 Assert.Equal("Pekárna Řehoř a.s.|26938154|CZ26938154|Dolní Čermná|Jakubovice 17|56153",
                     string.Join("|", new[] { "company", "ico", "dic", "city", "street", "zip" }.Select(n => Scan.Val(b, "typ:" + n))));
-                Assert.Equal("500.00|105.00|605|2025-03-19", Scan.Val(b, "typ:priceLow") + "|" + Scan.Val(b, "typ:priceLowVAT") + "|" + Scan.Val(b, "typ:priceLowSum") + "|" + Scan.Val(b, "dateDue"));
+                Assert.Equal("500.00|105.00|605.00|2025-03-19", Scan.Val(b, "typ:priceLow") + "|" + Scan.Val(b, "typ:priceLowVAT") + "|" + Scan.Val(b, "typ:priceLowSum") + "|" + Scan.Val(b, "dateDue"));
                 Assert.Equal("Skutecne cislo faktury: 2025/0042, skutecny VS: 20250042", Scan.Val(b, "note"));
 
                 var grid = Scan.Grid(f).OrderBy(r => r[0]).ToList();
@@ -154,7 +154,7 @@ namespace QRCodeScanner.Tests
                 Assert.Equal(new[] { "OK|QR platba", "OK|QR faktura" }, Scan.Grid(f).Select(r => r[1] + "|" + r[2]));
                 XElement z = Scan.Documents().Values.Single();
                 Assert.Equal("receivedAdvanceInvoice|PDpdp", Scan.Val(z, "invoiceType") + "|" + Scan.Val(z, "classificationVAT"));
-                Assert.Equal("50.00|1210|100.00|10.00|110", string.Join("|", new[] { "priceNone", "priceHighSum", "price3", "price3VAT", "price3Sum" }.Select(n => Scan.Val(z, "typ:" + n))));
+                Assert.Equal("50.00|1210.00|100.00|10.00|110.00", string.Join("|", new[] { "priceNone", "priceHighSum", "price3", "price3VAT", "price3Sum" }.Select(n => Scan.Val(z, "typ:" + n))));
                 Assert.Equal("||", Scan.Val(z, "dateDue") + "|" + Scan.Val(z, "paymentAccount") + "|" + Scan.Val(z, "dateTax"));
 
                 Scan.Codes(f, Form1.Readers_USB,
@@ -162,9 +162,15 @@ namespace QRCodeScanner.Tests
                     "SID*1.0*ID:S2*AM:500");
                 var docs = Scan.Documents();
                 XElement s1 = docs["Faktura_0000_S1_2025-01-10.xml"], s2 = docs["Faktura_0001_S2.xml"];
-                Assert.Equal("-210", Scan.Val(s1, "typ:priceNone"));
+                Assert.Equal("-210.00", Scan.Val(s1, "typ:priceNone"));
                 Assert.Contains("Odpočet zálohy: 210", Scan.Val(s1, "intNote"));
                 Assert.Equal("500|0|", Scan.Val(s2, "typ:priceNone") + "|" + Scan.Val(s2, "typ:priceHigh") + "|" + Scan.Val(s2, "date"));
+
+                // amounts over a hundred thousand keep their cents and give no rounding difference
+                Scan.Codes(f, Form1.Readers_USB, "SID*1.0*ID:V1*DD:20250110*AM:242000.42*INR:12345679*TB0:200000.35*T0:42000.07");
+                XElement v1 = Scan.Documents().Values.Single();
+                Assert.Equal("242000.42|0", Scan.Val(v1, "typ:priceHighSum") + "|" + Scan.Val(v1, "typ:priceNone"));
+                Assert.DoesNotContain("Odpočet", Scan.Val(v1, "intNote"));
             }
             finally { f.Close(); }
         }
@@ -256,6 +262,12 @@ namespace QRCodeScanner.Tests
                     "000019-2000145399 121000 0002025001 08000000 0000000000 AV:Dodavka materialu",
                     "000000-1265098001 60500 0020250042 55000308 0000000077 AV:Pecivo",
                     "3 +", "5 +" }, Lines(f, "banka_import_0.kpc"));
+
+                // a domestic account without a bank code gives no order; an amount over 200 000 keeps its cent
+                Scan.Codes(f, Form1.Readers_USB, "SPD*1.0*ACCNOIBAN:2000145399*AM:100.00*X-VS:99", "SPD*1.0*ACC:CZ5855000000001265098001*AM:200000.01*X-VS:88");
+                Assert.Equal(new[] { "OK", "OK" }, Scan.Grid(f).Select(r => r[1]));
+                Assert.Equal(new[] { "2 000019-2000145399 20000001 " + day, "000000-1265098001 20000001 0000000088 55000000 0000000000 AV:", "3 +" },
+                    Lines(f, "banka_import_0.kpc").Skip(2).Take(3));
             }
             finally { f.Close(); }
         }
