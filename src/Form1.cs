@@ -1045,6 +1045,10 @@ namespace QRCodeScanner
 									try
 									{
 										XDocument xdoc = null;
+										// Every bare "&" (one that starts no entity or character
+										// reference) is escaped before parsing, because it would
+										// otherwise make XDocument.Parse throw.
+										const string bareAmpersand = "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)";
 										// The extension decides the format. An .isdocx file is a
 										// zip archive, and its .isdoc entry is extracted before
 										// parsing.
@@ -1076,15 +1080,12 @@ namespace QRCodeScanner
 											}
 											if (extractedOK) {
 												logger.Info("ISDOCX  uspesne extrahovan do " + fullPathExtractedFile);
-												// Every bare "&" (one that starts no entity or
-												// character reference) is escaped before parsing,
-												// because it would otherwise make XDocument.Parse throw.
-												xdoc = XDocument.Parse(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(fullPathExtractedFile), "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "&amp;"));
+												xdoc = XDocument.Parse(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(fullPathExtractedFile), bareAmpersand, "&amp;"));
 											}
 										}
 										else
 										{
-											xdoc = XDocument.Parse(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(fi3.FullName), "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "&amp;"));
+											xdoc = XDocument.Parse(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(fi3.FullName), bareAmpersand, "&amp;"));
 										}
 										
 
