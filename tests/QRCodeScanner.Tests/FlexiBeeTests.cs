@@ -1,4 +1,4 @@
-// Issue 9 (FlexiBee): companies and their lists from the stand-in server, a scan of two received
+// FlexiBee: companies and their lists from the stand-in server, a scan of two received
 // invoices into FlexiBee documents, their import and a repeated import with duplicity checking.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 11: iDoklad – connection check, contacts made during the scan, import of the documents
+// iDoklad – connection check, contacts made during the scan, import of the documents
 // (received/issued through the SDK, advance invoices through the raw REST call) with attachments.
 using System;
 using System.IO;

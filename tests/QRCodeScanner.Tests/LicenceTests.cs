@@ -1,4 +1,4 @@
-// Issue 3: the licence state (always the Start version behind the refusing licence stand-in), the
+// The licence state (always the Start version behind the refusing licence stand-in), the
 // version check, the news, the log viewer.
 using System;
 using System.Collections.Generic;

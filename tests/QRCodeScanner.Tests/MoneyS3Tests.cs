@@ -1,4 +1,4 @@
-// Issue 10: Money S3 – agenda and year, its lists, scan to Money S3 documents and the import,
+// Money S3 – agenda and year, its lists, scan to Money S3 documents and the import,
 // with the MoneyS3.exe stand-in (stubs/MoneyS3, agenda ABC 2025 without password).
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issues 4 and 7: Pohoda units and their lists, import into Pohoda, ISDOC invoices into Pohoda,
+// Pohoda units and their lists, import into Pohoda, ISDOC invoices into Pohoda,
 // run against the stand-in pohoda.exe (stubs/Pohoda) in the test bin folder.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issues 5, 6, 8: scan of PDF invoices, codes from a reader, bank payment orders (KPC).
+// Scan of PDF invoices, codes from a reader, bank payment orders (KPC).
 // The PDFs in data/scan are made by data/scan/make.sh (their codes are listed there).
 using System;
 using System.Collections.Generic;
