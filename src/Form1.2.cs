@@ -330,17 +330,13 @@ namespace QRCodeScanner
             string msg = "";
             string X_VS = "";
             string ss = "";
-            bool chybaKPC = true;
+            bool ucetVPoradku = true;
 
             GetDataForKPCFromQRCode(ref dictionary, out acc, out accnoiban, out VS, out X_VS, out PayableAmount, out msg, out ss, out ICZ);
 
             if (!string.IsNullOrEmpty(X_VS))
             {
                 VS = X_VS;
-            }
-            else if (!string.IsNullOrEmpty(VS))
-            {
-                VS = VS;
             }
             VS = VS.PadLeft(10, '0');
             if (string.IsNullOrEmpty(accnoiban) && !string.IsNullOrEmpty(acc))
@@ -363,25 +359,25 @@ namespace QRCodeScanner
             else if (string.IsNullOrEmpty(acc) && !string.IsNullOrEmpty(accnoiban))
             {
                 logger.Info("Je zadano normalni cislo uctu " + accnoiban);
-                string[] strArray5 = accnoiban.Split('/');
+                string[] castiUctu = accnoiban.Split('/');
                 // This expects "number/bank". Text without '/' has no bank code and is refused below.
-                string str33 = strArray5[0]; string str55 = strArray5.Length > 1 ? strArray5[1] : ""; string str34 = ""; string str35 = "";
-                if (str33.IndexOf('-') >= 0)//predcisli
+                string cisloSPredcislim = castiUctu[0]; string kodBanky = castiUctu.Length > 1 ? castiUctu[1] : ""; string predcisliUctu = ""; string cisloUctu = "";
+                if (cisloSPredcislim.IndexOf('-') >= 0)//predcisli
                 {
-                    string[] strAr = str33.Split('-');
-                    str34 = strAr[0];
-                    str35 = strAr[1];
+                    string[] castiCisla = cisloSPredcislim.Split('-');
+                    predcisliUctu = castiCisla[0];
+                    cisloUctu = castiCisla[1];
                 }
                 else
                 {
-                    str34 = "000000";
-                    str35 = str33;
+                    predcisliUctu = "000000";
+                    cisloUctu = cisloSPredcislim;
                 }
 
-                if (str55 == "" || str55.Length > 4 || str34.Length > 6 || str35.Length > 10)
+                if (kodBanky == "" || kodBanky.Length > 4 || predcisliUctu.Length > 6 || cisloUctu.Length > 10)
                 {
-                    logger.Error("ucet neni spravne. kodBanky: " + str55 + "; predcisli: " + str34 + "; ucet: " + str35 + "");
-                    chybaKPC = false;
+                    logger.Error("ucet neni spravne. kodBanky: " + kodBanky + "; predcisli: " + predcisliUctu + "; ucet: " + cisloUctu + "");
+                    ucetVPoradku = false;
                     acc = "";
                 }
                 else
@@ -390,27 +386,27 @@ namespace QRCodeScanner
                     // IBAN, so the IBAN slicing below works on it too. For example,
                     // 19-2000145399/0800 becomes xxxx0800 000019 2000145399, which gives bank
                     // 0800, prefix 000019 and account 2000145399.
-                    acc = "xxxx" + str55.PadLeft(4, '0') + str34.PadLeft(6, '0') + str35.PadLeft(10, '0');
+                    acc = "xxxx" + kodBanky.PadLeft(4, '0') + predcisliUctu.PadLeft(6, '0') + cisloUctu.PadLeft(10, '0');
                 }
 
             }
             else
             {
-                chybaKPC = false;
+                ucetVPoradku = false;
                 logger.Error("Ani jedno cislo uctu neni spravne. IBAN: " + acc + "; noiban: " + accnoiban);
             }
             // cislo uctu IBAN CZ
             if (acc.Length == 24)
             {
-                string str2 = acc.Substring(4);
-                kb = str2.Substring(0, 4);
-                predcisli = str2.Substring(4, 6);
-                acc = str2.Substring(10);
+                string bban = acc.Substring(4);
+                kb = bban.Substring(0, 4);
+                predcisli = bban.Substring(4, 6);
+                acc = bban.Substring(10);
             }
             else
             {
                 logger.Error("Delka cisla uctu IBAN je " + acc.Length + " neni 24, spatny format IBAN: " + acc);
-                chybaKPC = false;
+                ucetVPoradku = false;
             }
             if (kb.Length < 4)
             {
@@ -426,8 +422,8 @@ namespace QRCodeScanner
             }
             // The amount becomes hundredths. For example, "1234.5" becomes 123450. A missing AM
             // arrives here as "0" through GetValue type 1.
-            double num = double.Parse(PayableAmount == null ? "0" : PayableAmount, System.Globalization.CultureInfo.InvariantCulture.NumberFormat) * 100;
-            PayableAmount = num.ToString("0").Replace(System.Globalization.CultureInfo.GetCultureInfo("cs-CZ").NumberFormat.NumberDecimalSeparator, string.Empty);
+            double castkaVHalerich = double.Parse(PayableAmount == null ? "0" : PayableAmount, System.Globalization.CultureInfo.InvariantCulture.NumberFormat) * 100;
+            PayableAmount = castkaVHalerich.ToString("0").Replace(System.Globalization.CultureInfo.GetCultureInfo("cs-CZ").NumberFormat.NumberDecimalSeparator, string.Empty);
             // ICZ holds X-KS. It is forced to exactly 4 characters, keeping the last four or
             // padding with zeros, and is then joined after the 4-digit bank code.
             if (ICZ.Length > 4)
@@ -445,12 +441,12 @@ namespace QRCodeScanner
             {
                 msg = msg.Substring(0, 30);
             }
-            string str = acc + " " + PayableAmount + " " + VS + " " + ccstr + " " + ss + " AV:" + msg;
+            string polozka = acc + " " + PayableAmount + " " + VS + " " + ccstr + " " + ss + " AV:" + msg;
             // Only positive amounts from an account that passed the format checks are queued. Zero
             // or negative amounts are only logged.
-            if (num > 0f)
+            if (castkaVHalerich > 0f)
             {
-                if (chybaKPC != false)
+                if (ucetVPoradku != false)
                 {
                     // A new batch starts when the last one holds 40 items, so each file carries at
                     // most 40 payments.
@@ -459,8 +455,8 @@ namespace QRCodeScanner
                         kpcItems.Add(new List<string>());
                         kpcSum.Add(0);
                     }
-                    kpcItems[kpcItems.Count - 1].Add(str + Environment.NewLine);
-                    kpcSum[kpcItems.Count - 1] = kpcSum[kpcItems.Count - 1] + num;
+                    kpcItems[kpcItems.Count - 1].Add(polozka + Environment.NewLine);
+                    kpcSum[kpcItems.Count - 1] = kpcSum[kpcItems.Count - 1] + castkaVHalerich;
                 }
                 else
                 {
@@ -469,7 +465,7 @@ namespace QRCodeScanner
             }
             else
             {
-                logger.Info("Hodnota platby pro VS varSymb je " + num + ", polozku nepridame do platebniho souboru");
+                logger.Info("Hodnota platby pro VS varSymb je " + castkaVHalerich + ", polozku nepridame do platebniho souboru");
             }
 
         }

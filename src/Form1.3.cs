@@ -48,13 +48,13 @@ namespace QRCodeScanner
             string vatLowTwoValue = "";
             string vypocetCastek2 = "";
             string invoiceText = "";
-            string bankaDodavatele = "";
+            string icDodavatele = "";
             string odpocetZalohy = "";
             string typFaktury = "";
             string typDokladu = "";
-            // df holds the partner address block. Each target application fills it in its own
+            // adresniBlok holds the partner address block. Each target application fills it in its own
             // format, and it stays empty when no branch matches.
-            string df = "";
+            string adresniBlok = "";
 			
             // The payment code carries no invoice fields, so this branch only sets CisloFa, and
             // the XML step below is skipped for QRType 1.
@@ -92,7 +92,7 @@ namespace QRCodeScanner
                 typDokladu = GetValue(ref dictionary, "TD");
                 invoiceText = GetValue(ref dictionary, "MSG");
                 invoiceNumberOrder = GetValue(ref dictionary, "ON");
-                bankaDodavatele = GetValue(ref dictionary, "INI");
+                icDodavatele = GetValue(ref dictionary, "INI");
                 ICPrijemce = GetValue(ref dictionary, "INR");
                 // Trimming happens only after the null check, because INR can be missing and Trim
                 // on null would throw.
@@ -169,7 +169,7 @@ namespace QRCodeScanner
                     typDokladu = GetValue(ref dictionary, "TD");
                     invoiceText = GetValue(ref dictionary, "MSG");
                     invoiceNumberOrder = GetValue(ref dictionary, "ON");
-                    bankaDodavatele = GetValue(ref dictionary, "INI");
+                    icDodavatele = GetValue(ref dictionary, "INI");
                     ICPrijemce = GetValue(ref dictionary, "INR");
                     if (!string.IsNullOrEmpty(ICPrijemce))
                     {
@@ -406,30 +406,30 @@ namespace QRCodeScanner
 
                 // The QR invoice names the supplier in INI and the recipient in INR. For an issued
                 // invoice the partner is the recipient, so the two are swapped, and from here
-                // bankaDodavatele always holds the partner's IC.
+                // icDodavatele always holds the partner's IC.
                 if (rbVydane.Checked)
                 {
-                    logger.Info("Prohozeni DOD a ODB, stary dodavatel je " + bankaDodavatele + ", stary prijemce je " + ICPrijemce);
+                    logger.Info("Prohozeni DOD a ODB, stary dodavatel je " + icDodavatele + ", stary prijemce je " + ICPrijemce);
 
                     // prohozeni DOD a ODB v pripade, ze jde o VYDANOU fakturu
-                    string tmp = bankaDodavatele;
-                    bankaDodavatele = ICPrijemce;
+                    string tmp = icDodavatele;
+                    icDodavatele = ICPrijemce;
                     ICPrijemce = tmp;
 
-                    logger.Info("novy dodavatel je " + ICPrijemce + ", novy prijemce je " + bankaDodavatele);
+                    logger.Info("novy dodavatel je " + ICPrijemce + ", novy prijemce je " + icDodavatele);
                 }
 
 
                 // An empty idAdresy means the partner is not in the local address book. In that
                 // case the address is built from the ARES data or the cache, and only a found
                 // partner is linked by its ID.
-                string idAdresy = NajdiIDAdresy(bankaDodavatele);
+                string idAdresy = NajdiIDAdresy(icDodavatele);
                 string idsAddresssForInvoice = "";
                 string flexiBeeCreateAddress = "";
 
                 if (string.IsNullOrEmpty(idAdresy))
                 {
-                    logger.Info("Dodavatel v adresari nenalezen, jdeme na Ares, hledame IC " + bankaDodavatele);
+                    logger.Info("Dodavatel v adresari nenalezen, jdeme na Ares, hledame IC " + icDodavatele);
 
                     // konstruovani adresy v pripade, ze se nenajde v adresari
                     string dodNazev = "";
@@ -443,7 +443,7 @@ namespace QRCodeScanner
 
                     // With no IC there is nothing to look up. Name and address stay empty, but the
                     // per-application blocks are still written.
-                    if (!string.IsNullOrEmpty(bankaDodavatele))
+                    if (!string.IsNullOrEmpty(icDodavatele))
                     {
 
                         Dictionary<string, string> storecustomerfromares = new Dictionary<string, string>();
@@ -451,7 +451,7 @@ namespace QRCodeScanner
                         // scanning several invoices from one supplier makes only a single request.
                         // Missing keys in a cached entry leave the target as null, because
                         // TryGetValue sets the out value to default.
-                        if (adresarzAresu.TryGetValue(bankaDodavatele, out storecustomerfromares))
+                        if (adresarzAresu.TryGetValue(icDodavatele, out storecustomerfromares))
                         {
                             logger.Info("Dodavatel jiz byl z Aresu nacten, pouzijeme ulozene udaje");
 
@@ -496,7 +496,7 @@ namespace QRCodeScanner
                                         // again.
                                         // The reply is JSON in UTF-8, so its bytes are decoded as
                                         // UTF-8 whatever charset WebClient would have picked.
-                                        myvbas = System.Text.Encoding.UTF8.GetString(webClient.DownloadData(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + bankaDodavatele));
+                                        myvbas = System.Text.Encoding.UTF8.GetString(webClient.DownloadData(Properties.Settings.Default.AresURL + "ekonomicke-subjekty-v-be/rest/ekonomicke-subjekty/" + icDodavatele));
                                     }
                                     JObject myvbasjson = JObject.Parse(myvbas);
 
@@ -559,11 +559,11 @@ namespace QRCodeScanner
                                     }
 
                                     // ulozeni naslosleho tak jako pri nacteni ze Searche
-                                    adresarzAresu.Add(bankaDodavatele, new Dictionary<string, string> { { "NazevDodavatele", dodNazev }, { "dic", dodDIC }, { "mesto", dodMesto }, { "ulice", dodUlice }, { "cislo", dodPOPcislopopisneLomeno }, { "psc", dodPSC } });
+                                    adresarzAresu.Add(icDodavatele, new Dictionary<string, string> { { "NazevDodavatele", dodNazev }, { "dic", dodDIC }, { "mesto", dodMesto }, { "ulice", dodUlice }, { "cislo", dodPOPcislopopisneLomeno }, { "psc", dodPSC } });
                                 }
                                 catch (Exception exd)
                                 {
-                                    logger.Error("Dotaz na ARES pro IC " + bankaDodavatele + " se nepodaril, chyba: " + exd.Message);
+                                    logger.Error("Dotaz na ARES pro IC " + icDodavatele + " se nepodaril, chyba: " + exd.Message);
                                 }
 
                             }
@@ -574,10 +574,10 @@ namespace QRCodeScanner
                     // nacteni adresniho bloku pro Pohodu
                     if (SelectedApp == APP_POHODA)
                     {
-                        df = "<inv:partnerIdentity>\r\n" +
+                        adresniBlok = "<inv:partnerIdentity>\r\n" +
                             "                                <typ:address>\r\n" +
                             "                                    <typ:company>" + EscapeXMLChars(dodNazev) + "</typ:company>\r\n" +
-                            "                                    <typ:ico>" + EscapeXMLChars(bankaDodavatele) + "</typ:ico>\r\n" +
+                            "                                    <typ:ico>" + EscapeXMLChars(icDodavatele) + "</typ:ico>\r\n" +
                             "                                    <typ:dic>" + EscapeXMLChars(dodDIC) + "</typ:dic>\r\n" +
                             "                                    <typ:city>" + EscapeXMLChars(dodMesto) + "</typ:city>\r\n" +
                             "                                    <typ:street>" + EscapeXMLChars(dodUlice) + " " + EscapeXMLChars(dodPOPcislopopisneLomeno) + "</typ:street>\r\n" +
@@ -593,7 +593,7 @@ namespace QRCodeScanner
 
                         // iDoklad needs a contact name. A placeholder is used when there is no IC
                         // or ARES gave no name.
-                        if (string.IsNullOrEmpty(bankaDodavatele))
+                        if (string.IsNullOrEmpty(icDodavatele))
                         {
                             dodNazev = "Adresa bez IČ";
                         }
@@ -601,7 +601,7 @@ namespace QRCodeScanner
                         {
                             if (string.IsNullOrEmpty(dodNazev))
                             {
-                                dodNazev = "Adresa s IČ " + bankaDodavatele;
+                                dodNazev = "Adresa s IČ " + icDodavatele;
                             }
                         }
 
@@ -617,7 +617,7 @@ namespace QRCodeScanner
                             var newContact = IDOKapiExplorer.Contacts.Default();
 
                             newContact.CompanyName = dodNazev;
-                            newContact.IdentificationNumber = bankaDodavatele;
+                            newContact.IdentificationNumber = icDodavatele;
                             newContact.VatIdentificationNumber = dodDIC;
                             newContact.City = dodMesto;
                             newContact.Street = dodUlice + " " + dodPOPcislopopisneLomeno;
@@ -629,22 +629,22 @@ namespace QRCodeScanner
                                 var addedContact = IDOKapiExplorer.Contacts.Create(newContact);
 
                                 idNewContact = addedContact.Id.ToString();
-                                logger.Info("Zalozen kontakt pod ID " + idNewContact + " pro IC " + bankaDodavatele);
+                                logger.Info("Zalozen kontakt pod ID " + idNewContact + " pro IC " + icDodavatele);
 
                             }
                             else
                             {
                                 // Only the first validation message is logged, even though
                                 // ValidateObject can return several.
-                                logger.Error("Zalozeni kontaktu pro IC " + bankaDodavatele + " se nepodarilo, data nejsou validni, chyba: " + validationMessages[0].Message);
+                                logger.Error("Zalozeni kontaktu pro IC " + icDodavatele + " se nepodarilo, data nejsou validni, chyba: " + validationMessages[0].Message);
                             }
                         }
                         catch (Exception exd)
                         {
-                            logger.Error("Zalozeni kontaktu pro IC " + bankaDodavatele + " se nepodarilo, chyba: " + exd.Message);
+                            logger.Error("Zalozeni kontaktu pro IC " + icDodavatele + " se nepodarilo, chyba: " + exd.Message);
                         }
 
-                        df = "<address><Id>" + idNewContact + "</Id></address>\r\n" +
+                        adresniBlok = "<address><Id>" + idNewContact + "</Id></address>\r\n" +
                             "                            ";
                     }
 
@@ -655,7 +655,7 @@ namespace QRCodeScanner
 
                         // This block ends with </DodOdb> on purpose. Later the bank account block
                         // is spliced in right before that closing tag.
-                        df = "\r\n" +
+                        adresniBlok = "\r\n" +
                             "                            <DodOdb>\r\n" +
                             "                                    <ObchNazev>" + EscapeXMLChars(dodNazev) + "</ObchNazev>\r\n" +
                             "                                    <ObchAdresa>\r\n" +
@@ -664,7 +664,7 @@ namespace QRCodeScanner
                             "                                        <PSC>" + EscapeXMLChars(dodPSC) + "</PSC>\r\n" +
                             "                                    </ObchAdresa>\r\n" +
                             "                                    <FaktNazev>" + EscapeXMLChars(dodNazev) + "</FaktNazev>\r\n" +
-                            "                                    <ICO>" + EscapeXMLChars(bankaDodavatele) + "</ICO>\r\n" +
+                            "                                    <ICO>" + EscapeXMLChars(icDodavatele) + "</ICO>\r\n" +
                             "                                    <DIC>" + EscapeXMLChars(dodDIC) + "</DIC>\r\n" +
                             "                                    <FaktAdresa>\r\n" +
                             "                                        <Ulice>" + EscapeXMLChars(dodUlice) + " " + EscapeXMLChars(dodPOPcislopopisneLomeno) + "</Ulice>\r\n" +
@@ -696,10 +696,10 @@ namespace QRCodeScanner
                             // leaves an existing one untouched. Its id "in:<IC>" is the same
                             // reference the invoice's firma element uses.
                             flexiBeeCreateAddress = "<adresar create=\"ok\" update=\"ignore\">\r\n" +
-                                "                                        <id>in:" + EscapeXMLChars(bankaDodavatele) + "</id> <!-- na toto IC se odkazuji z faktury -->\r\n" +
+                                "                                        <id>in:" + EscapeXMLChars(icDodavatele) + "</id> <!-- na toto IC se odkazuji z faktury -->\r\n" +
                                 "                                        <kod>" + kodAdresyFlexi + "</kod>\r\n" +
                                 "                                        <nazev>" + EscapeXMLChars(dodNazev) + "</nazev>\r\n" +
-                                "                                        <ic>" + EscapeXMLChars(bankaDodavatele) + "</ic>\r\n" +
+                                "                                        <ic>" + EscapeXMLChars(icDodavatele) + "</ic>\r\n" +
                                 "                                        <dic>" + EscapeXMLChars(dodDIC) + "</dic>\r\n" +
                                 "                                        <mesto>" + EscapeXMLChars(dodMesto) + "</mesto>\r\n" +
                                 "                                        <ulice>" + EscapeXMLChars(dodUlice) + " " + EscapeXMLChars(dodPOPcislopopisneLomeno) + "</ulice>\r\n" +
@@ -707,14 +707,14 @@ namespace QRCodeScanner
                                 "                                        <stat>code:CZ</stat>\r\n" +
                                 "                                      </adresar>\r\n" +
                                 "                            ";
-                            idsAddresssForInvoice = "<firma if-not-found=\"null\">in:" + EscapeXMLChars(bankaDodavatele) + "</firma>\r\n" +
-                                "                                      <ic>" + EscapeXMLChars(bankaDodavatele) + "</ic> <!-- dame alespon IC protoze kdyby se nepodarilo vlozit do adresare zaznam tak by adresa zustala uplne prazdna -->\r\n" +
+                            idsAddresssForInvoice = "<firma if-not-found=\"null\">in:" + EscapeXMLChars(icDodavatele) + "</firma>\r\n" +
+                                "                                      <ic>" + EscapeXMLChars(icDodavatele) + "</ic> <!-- dame alespon IC protoze kdyby se nepodarilo vlozit do adresare zaznam tak by adresa zustala uplne prazdna -->\r\n" +
                                 "                            ";
                         }
                         else
                         {
-                            idsAddresssForInvoice = "<firma if-not-found=\"null\">in:" + EscapeXMLChars(bankaDodavatele) + "</firma>\r\n" +
-                                              "                                              <ic>" + EscapeXMLChars(bankaDodavatele) + "</ic>\r\n" +
+                            idsAddresssForInvoice = "<firma if-not-found=\"null\">in:" + EscapeXMLChars(icDodavatele) + "</firma>\r\n" +
+                                              "                                              <ic>" + EscapeXMLChars(icDodavatele) + "</ic>\r\n" +
                                               "                            ";
                         }
                     }
@@ -727,7 +727,7 @@ namespace QRCodeScanner
 
                     if (SelectedApp == APP_POHODA)
                     {
-                        df = "<inv:partnerIdentity>\r\n" +
+                        adresniBlok = "<inv:partnerIdentity>\r\n" +
                             "                                <typ:id>" + idAdresy + "</typ:id>\r\n" +
                             "                            </inv:partnerIdentity>\r\n" +
                             "                            ";
@@ -735,7 +735,7 @@ namespace QRCodeScanner
 
                     if (SelectedApp == APP_IDOKLAD)
                     {
-                        df = "<address><Id>" + idAdresy + "</Id></address>\r\n" +
+                        adresniBlok = "<address><Id>" + idAdresy + "</Id></address>\r\n" +
                     "                            ";
                     }
 
@@ -916,7 +916,7 @@ namespace QRCodeScanner
                 try
                 {
                     // The difference is rounded to cents before it is compared with zero.
-                    dScitani = decimal.Round((decimal)scitani, 2);
+                    dScitani = decimal.Round(scitani, 2);
                 }
                 catch (Exception ed)
                 {
@@ -926,7 +926,7 @@ namespace QRCodeScanner
 
                 try
                 {
-                    dVatNone = decimal.Round((decimal)fVatNone, 2);
+                    dVatNone = decimal.Round(fVatNone, 2);
                 }
                 catch (Exception ed)
                 {
@@ -1117,7 +1117,7 @@ namespace QRCodeScanner
                 }
 
                 // UNIQUE INVOICE ID
-                string uniqueinvoiceid = GetUniqueInvoiceID(invoicenumber, dateOfIssueTvyst, bankaDodavatele, totalAmount, 60);
+                string uniqueinvoiceid = GetUniqueInvoiceID(invoicenumber, dateOfIssueTvyst, icDodavatele, totalAmount, 60);
 
                 // nastaveni oznaceni importu
                 string source = "";
@@ -1162,7 +1162,7 @@ namespace QRCodeScanner
                         "                            " + predKont + "\r\n" +
                         "                            " + cleneniDPH + "\r\n" +
                         "                            <inv:text>" + EscapeXMLChars(TruncateString(invoiceText, 235)) + "</inv:text>\r\n" +
-                        "                            " + df;
+                        "                            " + adresniBlok;
 
 
                     result += "   <inv:paymentType><typ:paymentType>draft</typ:paymentType></inv:paymentType>\r\n" +
@@ -1229,7 +1229,7 @@ namespace QRCodeScanner
                              "                            " + dateAccountingTo + "\r\n" +
                              "                            " + cleneniDPH + "\r\n" +
                              "                            <Description>" + EscapeXMLChars(invoiceText) + "</Description>\r\n" +
-                             "                            " + df;
+                             "                            " + adresniBlok;
 
                     string rowNoteIdok = EscapeXMLChars(rowJobNote) + " Import QRCodeScanner. " + odecetZalohy + (rbElFakt.Checked ? " Soubor: " + EscapeXMLChars(filePathJpg) : "");
                     result += "\r\n                            <Note>" + rowNoteIdok + "</Note>\r\n" +
@@ -1304,8 +1304,8 @@ namespace QRCodeScanner
                     }
 
                     // The bank account goes inside the partner block. When the partner was found
-                    // by ID, df is empty and the account is left out.
-                    df = df.Replace("</DodOdb>", bankAccPrij + "</DodOdb>");
+                    // by ID, adresniBlok is empty and the account is left out.
+                    adresniBlok = adresniBlok.Replace("</DodOdb>", bankAccPrij + "</DodOdb>");
 
                     result = result + dateOfIssueOrDateTissue + "\r\n" +
                              "                            " + dateTax + "\r\n" +
@@ -1315,7 +1315,7 @@ namespace QRCodeScanner
                              "                            " + predKont + "\r\n" +
                              "                            " + cleneniDPH + "\r\n" +
                              "                            <Popis>" + EscapeXMLChars(invoiceText) + "</Popis>\r\n" +
-                             "                            " + df;
+                             "                            " + adresniBlok;
 
                     // The accounting date falls back in the order DUZP, DPPD, issue date. Without
                     // any of them the element is left out.
@@ -1426,7 +1426,7 @@ namespace QRCodeScanner
                             // With duplicate checking on, the external ID comes from the invoice
                             // data, up to 80 characters. Importing the same invoice again hits the
                             // same id, and update="ignore" leaves the existing one untouched.
-                            string kodFa = GetUniqueInvoiceID(invoicenumber, dateOfIssueTvyst, bankaDodavatele, totalAmount, 80);
+                            string kodFa = GetUniqueInvoiceID(invoicenumber, dateOfIssueTvyst, icDodavatele, totalAmount, 80);
                             result = result + "<id>ext:QRCODE:" + kodFa + "</id>\r\n" +
                                    "                                   <!--  <kod>" + kodFa + "</kod>  --> <!-- kod nevyplnujeme, tim padem si FB vygeeneruje interni cislo faktury dle svoji ciselne rady -->\r\n" +
                                    "                                    ";

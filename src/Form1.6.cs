@@ -773,7 +773,7 @@ namespace QRCodeScanner
                            var pohodas = key.GetSubKeyNames()
                                .Select(keyName => key.OpenSubKey(keyName))
                                .Select(subkey => { using (subkey) return subkey.GetValue("InstallLocation") as string; })
-                               .Where(displayNamem => displayNamem != null && displayNamem.IndexOf("POHODA", StringComparison.OrdinalIgnoreCase) >= 0)
+                               .Where(installLocm => installLocm != null && installLocm.IndexOf("POHODA", StringComparison.OrdinalIgnoreCase) >= 0)
                                .Where(installLocm => installLocm != null && installLocm.IndexOf("STORMWARE", StringComparison.OrdinalIgnoreCase) >= 0);
 
                             // Select never returns null, so pohodas is never null here. The query

@@ -32,25 +32,25 @@ namespace QRCodeScanner
 
 		private string GetIdokladSazbaDPH(VatRateTypeEnum VATRateType)
         {
-			string items = "";
+			string sazbaDPH = "";
 
 			// Any rate type without a case here yields an empty string.
 			switch (VATRateType)
 			{
 				case VatRateTypeEnum.Basic:
-					items = "21 %";
+					sazbaDPH = "21 %";
 					break;
 				case VatRateTypeEnum.Reduced1:
-					items = "15 %";
+					sazbaDPH = "15 %";
 					break;
 				case VatRateTypeEnum.Zero:
-					items = "0 %";
+					sazbaDPH = "0 %";
 					break;
 				case VatRateTypeEnum.Reduced2:
-					items = "10 %";
+					sazbaDPH = "10 %";
 					break;
 			}
-			return items;
+			return sazbaDPH;
 		}
 
 		private PriceTypeEnum GetIDokladDPHType(string withVAT, string withoutVAT)
@@ -72,20 +72,20 @@ namespace QRCodeScanner
 					// Lower-casing makes the list check case-insensitive; a file without an
 					// extension gets "" and is zipped.
 					var ext = Path.GetExtension(filename)?.ToLower();
-					var name1 = Path.GetFileName(filename);
+					var origFileName = Path.GetFileName(filename);
 
 					List <string > exten = new List<string> { ".png", ".jpeg", ".jpg",".pdf", ".zip", ".rar", ".xlsx", ".docx", ".odt", ".ods", ".txt" };
 
 					if (!exten.Contains(ext))
 					{
-						var newfn = Path.Combine(XMLFilesFolder, name1 + ".zip");
+						var newfn = Path.Combine(XMLFilesFolder, origFileName + ".zip");
 						// Clears any earlier zip of the same name so the archive starts empty.
 						File.Delete(newfn);
 						using (FileStream zipFile = new FileStream(newfn, FileMode.Create))
 						{
 							using (ZipArchive arch = new ZipArchive(zipFile, ZipArchiveMode.Create))
 							{
-								arch.CreateEntryFromFile(filename, name1);
+								arch.CreateEntryFromFile(filename, origFileName);
 								// The file is read only after both usings close, so the zip is
 								// complete by then.
 								filename = newfn;

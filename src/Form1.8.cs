@@ -877,21 +877,21 @@ namespace QRCodeScanner
                                                 invoice2json += "\"Swift\": \"" + (string)xElement.Element("Swift") + "\",";
                                                 if (!String.IsNullOrEmpty((string)xElement.Element("DateOfIssue")))
                                                 {
-                                                    DateTime doi = (DateTime)xElement.Element("DateOfIssue");
+                                                    DateTime dateOfIssue = (DateTime)xElement.Element("DateOfIssue");
                                                     // Each date is serialized on its own with an
                                                     // explicit format string, so the JSON carries only
                                                     // that text form.
-                                                    invoice2json += "\"DateOfIssue\": " + JsonConvert.SerializeObject(doi, new JsonSerializerSettings { DateFormatString = "yyyy-MM-ddThh:mm:ssZ" }) + ",";
+                                                    invoice2json += "\"DateOfIssue\": " + JsonConvert.SerializeObject(dateOfIssue, new JsonSerializerSettings { DateFormatString = "yyyy-MM-ddThh:mm:ssZ" }) + ",";
                                                 }
                                                 if (!String.IsNullOrEmpty((string)xElement.Element("DateOfMaturity")))
                                                 {
-                                                    DateTime doi2 = (DateTime)xElement.Element("DateOfMaturity");
-                                                    invoice2json += "\"DateOfMaturity\": " + JsonConvert.SerializeObject(doi2, new JsonSerializerSettings { DateFormatString = "yyyy-MM-ddThh:mm:ssZ" }) + ",";
+                                                    DateTime dateOfMaturity = (DateTime)xElement.Element("DateOfMaturity");
+                                                    invoice2json += "\"DateOfMaturity\": " + JsonConvert.SerializeObject(dateOfMaturity, new JsonSerializerSettings { DateFormatString = "yyyy-MM-ddThh:mm:ssZ" }) + ",";
                                                 }
                                                 if (!String.IsNullOrEmpty((string)xElement.Element("DateOfTaxing")))
                                                 {
-                                                    DateTime doi3 = (DateTime)xElement.Element("DateOfTaxing");
-                                                    invoice2json += "\"DateOfTaxing\": " + JsonConvert.SerializeObject(doi3, new JsonSerializerSettings { DateFormatString = "yyyy-MM-ddThh:mm:ssZ" }) + ",";
+                                                    DateTime dateOfTaxing = (DateTime)xElement.Element("DateOfTaxing");
+                                                    invoice2json += "\"DateOfTaxing\": " + JsonConvert.SerializeObject(dateOfTaxing, new JsonSerializerSettings { DateFormatString = "yyyy-MM-ddThh:mm:ssZ" }) + ",";
                                                 }
                                                 invoice2json += "\"Description\": \"" + (string)xElement.Element("Description") + "\",";
                                                 invoice2json += "\"Note\": \"" + (string)xElement.Element("Note") + "\",";
@@ -1026,7 +1026,7 @@ namespace QRCodeScanner
                                                 {
                                                     // This is reached when the response body is empty,
                                                     // such as when the request never got a reply.
-                                                    var vysledek = @"<idoklad version=""1.0"">" + @"<success>false</success><message>Proforma faktura s číslem ".ToString() + documentNumber + @" nebyla vytvořena.</message>" + @"</idoklad>";
+                                                    var vysledek = @"<idoklad version=""1.0"">" + @"<success>false</success><message>Proforma faktura s číslem " + documentNumber + @" nebyla vytvořena.</message>" + @"</idoklad>";
                                                     File.WriteAllText(Path.Combine(XMLFilesFolderRes, file.Name), vysledek);
                                                 }
                                             }

@@ -693,10 +693,10 @@ namespace QRCodeScanner
                                 var responsePackItem = xmlDoc.Root.Descendants(ns2 + "responsePackItem").FirstOrDefault(el => el.Attribute("id")?.Value == "PredkontaceIssuedInvoice");
                                 if (responsePackItem != null)
                                 {
-                                    foreach (var GroupLine in responsePackItem.Descendants(ns + "itemAccounting"))
+                                    foreach (var itemAccounting in responsePackItem.Descendants(ns + "itemAccounting"))
                                     {
-                                        var code = (string)GroupLine.Attribute("code");
-                                        var accounting = (string)GroupLine.Attribute("accounting");
+                                        var code = (string)itemAccounting.Attribute("code");
+                                        var accounting = (string)itemAccounting.Attribute("accounting");
                                         //	za8krtnu issuedInvoice, abych doplnil chybejici zaznamy ale nesmim prepsat predtim vyplnene hodnoty, proto udelam novy dict
                                         listPredkonatceOptions[code] = issuedInvoice + code + ": " + accounting;
                                         filteredPredkontace[code] = code + ": " + accounting;
@@ -744,10 +744,10 @@ namespace QRCodeScanner
                                 var responsePackItem = xmlDoc.Root.Descendants(ns2 + "responsePackItem").FirstOrDefault(el => el.Attribute("id")?.Value == "PredkontaceReceivedInvoice");
                                 if (responsePackItem != null)
                                 {
-                                    foreach (var GroupLine in responsePackItem.Descendants(ns + "itemAccounting"))
+                                    foreach (var itemAccounting in responsePackItem.Descendants(ns + "itemAccounting"))
                                     {
-                                        var code = (string)GroupLine.Attribute("code");
-                                        var accounting = (string)GroupLine.Attribute("accounting");
+                                        var code = (string)itemAccounting.Attribute("code");
+                                        var accounting = (string)itemAccounting.Attribute("accounting");
                                         //	za8krtnu receivedInvoice, abych doplnil chybejici zaznamy ale nesmim prepsat predtim vyplnene hodnoty, proto udelam novy dict
                                         listPredkonatceOptions[code] = receivedInvoice + code + ": " + accounting;
                                         filteredPredkontace[code] = code + ": " + accounting;

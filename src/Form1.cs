@@ -762,7 +762,7 @@ namespace QRCodeScanner
 												StopTimer("konec zpracovani qr", true);
 
 
-												String num = "";
+												String nazevSouboru = "";
 												String xmlFileName = "";
 
 												if (rbPapFakt.Checked) {
@@ -770,9 +770,9 @@ namespace QRCodeScanner
 													// customer IC "12345678" give
 													// "Faktura_0003_2017001_12345678". The counter keeps
 													// names unique and ordered within one run.
-													num = "Faktura_" + String.Format("{0:0000}", filenameCounter) + "_" + cislo_sld;
+													nazevSouboru = "Faktura_" + String.Format("{0:0000}", filenameCounter) + "_" + cislo_sld;
 													if (!String.IsNullOrEmpty(ic_odberatel_z_QR)) {
-														num = num + "_" + ic_odberatel_z_QR;
+														nazevSouboru = nazevSouboru + "_" + ic_odberatel_z_QR;
 													}
 
 													filenameCounter++;
@@ -780,11 +780,11 @@ namespace QRCodeScanner
 													// variants, are replaced along with the OS-invalid
 													// characters, so the invoice number cannot break the
 													// path.
-													num = num.Replace('\'', '_').Replace('"', '_').Replace('/', '_').Replace('’', '_').Replace('”', '_').Replace('⁄', '_');
+													nazevSouboru = nazevSouboru.Replace('\'', '_').Replace('"', '_').Replace('/', '_').Replace('’', '_').Replace('”', '_').Replace('⁄', '_');
 													foreach (char invalidFileNameChar in Path.GetInvalidFileNameChars()) {
-														num = num.Replace(invalidFileNameChar, '_');
+														nazevSouboru = nazevSouboru.Replace(invalidFileNameChar, '_');
 													}
-													xmlFileName = num + ".xml";
+													xmlFileName = nazevSouboru + ".xml";
 													string xmlFullName = Path.Combine(XMLFilesFolder, xmlFileName);
 
 													//pokud jiz soubor existuje, pridame do nazvu cislo
@@ -803,7 +803,7 @@ namespace QRCodeScanner
 
 												}
 												else {
-													num = fi.Name;
+													nazevSouboru = fi.Name;
 													xmlFileName = System.IO.Path.GetFileNameWithoutExtension(fi.Name) + ".xml";
 												}
 
@@ -826,7 +826,7 @@ namespace QRCodeScanner
 														poznamka_qr = "QR platba pro vydané faktury je bezpředmětná, tyto fakturu ignoruji.";
 													}
 
-													ScanResultForm.dataGridView1.Rows.Add(num, "OK", typ_qr, poznamka_qr, "Průchod: " + prubeh + "; " + result.Text);										
+													ScanResultForm.dataGridView1.Rows.Add(nazevSouboru, "OK", typ_qr, poznamka_qr, "Průchod: " + prubeh + "; " + result.Text);										
 							
 													if (xml != "")
 													{
@@ -861,7 +861,7 @@ namespace QRCodeScanner
 														hlaska_log = "IC vystavce faktury z Qr kodu " + ic_dodav_z_QR + " je odlisne od vybrane ucetni jednotky " + c_ico_dodav;
 													}
 
-													ScanResultForm.dataGridView1.Rows.Add(num, "Chyba", typ_qr, hlaska_ic, "Průchod: " + prubeh + "; " + result.Text);
+													ScanResultForm.dataGridView1.Rows.Add(nazevSouboru, "Chyba", typ_qr, hlaska_ic, "Průchod: " + prubeh + "; " + result.Text);
 													int lastIndex = ScanResultForm.dataGridView1.RowCount - 1;
 													ScanResultForm.dataGridView1.Rows[lastIndex].Cells[0].Style.ForeColor = Color.Red;
 													ScanResultForm.dataGridView1.Rows[lastIndex].Cells[0].Style.Font = new Font(ScanResultForm.dataGridView1.Font, FontStyle.Bold);
@@ -1004,7 +1004,7 @@ namespace QRCodeScanner
 															// Is it a file attachment?
 															if (annotation is FileAttachment && annotation != null)
 															{
-																FileAttachment fileAttachment = (FileAttachment)(object)annotation;
+																FileAttachment fileAttachment = (FileAttachment)annotation;
 																isdocFound = EvaluateDataFile(fileAttachment.DataFile, diTop.FullName, fi3.Name) || isdocFound;
 															}
 														}
