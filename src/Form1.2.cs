@@ -11,7 +11,7 @@ namespace QRCodeScanner
 {
     public partial class Form1 : Form
     {
-        private decimal ConvertElementToFloat(XElement el)
+        private decimal ConvertElementToDecimal(XElement el)
         {
             decimal value = 0;
             try
@@ -203,7 +203,7 @@ namespace QRCodeScanner
 
             }
         }
-        private string ConvertFloatToDot(decimal value, bool rounding)
+        private string ConvertDecimalToDot(decimal value, bool rounding)
         {
             string str = "";
             if (rounding)
@@ -317,7 +317,7 @@ namespace QRCodeScanner
             logger.Info("Konec Nacitani platebnich udaju z kodu QR platby");
         }
 
-        private void GetKCPFromQRCode(ref Dictionary<string, string> dictionary)
+        private void GetKPCFromQRCode(ref Dictionary<string, string> dictionary)
         {
             string ccstr = "";
             string accnoiban = "";

@@ -60,7 +60,7 @@ namespace QRCodeScanner
             // the XML step below is skipped for QRType 1.
             if (QRType == 1) // Nacteni udaju z kodu QR platby
             {
-                GetKCPFromQRCode(ref dictionary);
+                GetKPCFromQRCode(ref dictionary);
 
                 // X-VS is checked first and VS only as a fallback. When both are present, X-VS
                 // becomes the invoice number.
@@ -200,7 +200,7 @@ namespace QRCodeScanner
 
                 // Payment data is read after the invoice part has been merged. It also runs when
                 // X-INV is missing, in which case only the payment data gets filled in.
-                GetKCPFromQRCode(ref dictionary);
+                GetKPCFromQRCode(ref dictionary);
 
             }
 

@@ -1114,7 +1114,7 @@ namespace QRCodeScanner
 										XElement totalelement = invoice.Element(ns + "LegalMonetaryTotal");
 										XElement paymentelement = invoice.Element(ns + "PaymentMeans");
 										String paymentactualcode = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "PaymentMeansCode");
-										decimal paymentactualamount = ConvertElementToFloat(paymentelement?.Element(ns + "Payment")?.Element(ns + "PaidAmount"));
+										decimal paymentactualamount = ConvertElementToDecimal(paymentelement?.Element(ns + "Payment")?.Element(ns + "PaidAmount"));
 										String paymentactualdate = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "Details")?.Element(ns + "PaymentDueDate");
 										String paymentactualvarsymbol = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "Details")?.Element(ns + "VariableSymbol");
 										String paymentactualconstsymbol = (string)paymentelement?.Element(ns + "Payment")?.Element(ns + "Details")?.Element(ns + "ConstantSymbol");
@@ -1374,13 +1374,13 @@ namespace QRCodeScanner
 													itemNote = itemNote + (!String.IsNullOrEmpty(itemNote) ? "; " : "") + itemVATNote;
 												}
 												String itemUnit = (string)itemElement.Element(ns + "InvoicedQuantity")?.Attribute("unitCode");
-												decimal itemQuantity = ConvertElementToFloat( itemElement.Element(ns + "InvoicedQuantity"));
+												decimal itemQuantity = ConvertElementToDecimal( itemElement.Element(ns + "InvoicedQuantity"));
 												Boolean VATCalcMethod = (bool)itemElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "VATCalculationMethod");
-												decimal VATPercent = ConvertElementToFloat(itemElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
+												decimal VATPercent = ConvertElementToDecimal(itemElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
 												String inv_vatPercent = GetVATPercent(VATPercent);
 												String unitPrice = "";
-												decimal PriceUnit = ConvertElementToFloat(itemElement.Element(ns + "UnitPrice"));
-												decimal PriceTaxInclusiveUnit = ConvertElementToFloat(itemElement.Element(ns + "UnitPriceTaxInclusive"));
+												decimal PriceUnit = ConvertElementToDecimal(itemElement.Element(ns + "UnitPrice"));
+												decimal PriceTaxInclusiveUnit = ConvertElementToDecimal(itemElement.Element(ns + "UnitPriceTaxInclusive"));
 												String PriceUnitStr = (string)itemElement.Element(ns + "UnitPrice");
 												String PriceTaxInclusiveUnitStr = (string)itemElement.Element(ns + "UnitPriceTaxInclusive");
 
@@ -1397,9 +1397,9 @@ namespace QRCodeScanner
 												String priceVAT = (string)itemElement.Element(ns + "LineExtensionTaxAmount");
 												String priceWithVAT = (string)itemElement.Element(ns + "LineExtensionAmountTaxInclusive");
 
-												decimal VATPrice = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionAmount"));
-												decimal VATPriceTaxAmount = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionTaxAmount"));
-												decimal VATPriceTaxAmountInclusive = ConvertElementToFloat(itemElement.Element(ns + "LineExtensionAmountTaxInclusive"));
+												decimal VATPrice = ConvertElementToDecimal(itemElement.Element(ns + "LineExtensionAmount"));
+												decimal VATPriceTaxAmount = ConvertElementToDecimal(itemElement.Element(ns + "LineExtensionTaxAmount"));
+												decimal VATPriceTaxAmountInclusive = ConvertElementToDecimal(itemElement.Element(ns + "LineExtensionAmountTaxInclusive"));
 	
 												//Zaokrouhleni v ramci polozky
 												if (itemQuantity == 0 && PriceUnit == 0 && VATPrice == VATPriceTaxAmountInclusive && VATPercent> 0) {
@@ -1440,7 +1440,7 @@ namespace QRCodeScanner
 													invLine = invLine + "\r\n                                                    " +
 														"<inv:invoiceItem>\r\n"  +
 														"\t\t\t\t\t                                    <inv:text>" + EscapeXMLChars(itemDescription) + "</inv:text>\r\n" +
-														"\t\t\t\t\t                                    <inv:quantity>" + ConvertFloatToDot(itemQuantity, false) + "</inv:quantity>\r\n" +
+														"\t\t\t\t\t                                    <inv:quantity>" + ConvertDecimalToDot(itemQuantity, false) + "</inv:quantity>\r\n" +
 														"\t\t\t\t\t                                    <inv:unit>" + EscapeXMLChars(itemUnit) + "</inv:unit>\r\n" +
 														"\t\t\t\t\t                                    <inv:coefficient>1.0</inv:coefficient>\r\n" +
 														"\t\t\t\t\t                                    <inv:payVAT>" + ConvertPayVAT(VATCalcMethod) + "</inv:payVAT>\r\n" +
@@ -1484,11 +1484,11 @@ namespace QRCodeScanner
 												String itemVarSymbol = (string)taxElement.Element(ns + "VariableSymbol");
 
 												
-												decimal taxableamount = ConvertElementToFloat(taxElement.Element(ns + "TaxableDepositAmount"));
-												decimal taxinclamount = ConvertElementToFloat(taxElement.Element(ns + "TaxInclusiveDepositAmount"));
+												decimal taxableamount = ConvertElementToDecimal(taxElement.Element(ns + "TaxableDepositAmount"));
+												decimal taxinclamount = ConvertElementToDecimal(taxElement.Element(ns + "TaxInclusiveDepositAmount"));
 
 												Boolean VATCalcMethod = (bool)taxElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "VATCalculationMethod");
-												decimal VATPercent = ConvertElementToFloat(taxElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
+												decimal VATPercent = ConvertElementToDecimal(taxElement.Element(ns + "ClassifiedTaxCategory")?.Element(ns + "Percent"));
 
 												String addnote = "";
 												// Deposits can arrive with either sign. The
@@ -1522,9 +1522,9 @@ namespace QRCodeScanner
 												if (dict2.TryGetValue(inv_vatPercent, out tmp)) { newval = newval + tmp; }
 												dict2[inv_vatPercent] = newval;
 
-												String strVatTaxAmount = ConvertFloatToDot(-1 * VATPrice, false);
-												String strVatTaxAmount2 = ConvertFloatToDot(-1 * taxableamount, false);
-												String strVatTaxAmount3 = ConvertFloatToDot(-1 *taxinclamount, false);
+												String strVatTaxAmount = ConvertDecimalToDot(-1 * VATPrice, false);
+												String strVatTaxAmount2 = ConvertDecimalToDot(-1 * taxableamount, false);
+												String strVatTaxAmount3 = ConvertDecimalToDot(-1 *taxinclamount, false);
 												String noteLoc = "Doklad: " + itemIdCislo + ", Var. symb.: " + itemVarSymbol;
 
 												//Nastala zmena sazby DPH, fakturuje se na 0% DPH
@@ -1576,7 +1576,7 @@ namespace QRCodeScanner
 											{
 												String itemIdCislo = (string)taxElement.Element(ns + "ID");
 												String itemVarSymbol = (string)taxElement.Element(ns + "VariableSymbol");
-												decimal amount = ConvertElementToFloat(taxElement.Element(ns + "DepositAmount"));
+												decimal amount = ConvertElementToDecimal(taxElement.Element(ns + "DepositAmount"));
 												String noteLoc = "Doklad: " + itemIdCislo + ", Var. symb.: " + itemVarSymbol;
 		
 												if (amount < 0)
@@ -1587,7 +1587,7 @@ namespace QRCodeScanner
 
 												sumdeps = sumdeps + amount;
 
-												String amountstr = ConvertFloatToDot(-1*amount, false);
+												String amountstr = ConvertDecimalToDot(-1*amount, false);
 												invLine = invLine + "\r\n                                                    " +
 													"<inv:invoiceAdvancePaymentItem>\r\n" +
 													"\t\t\t\t\t                                    <inv:quantity>1.0</inv:quantity>\r\n" +
@@ -1613,7 +1613,7 @@ namespace QRCodeScanner
 										decimal rounding_sum_deps = 0;
 										if (totalelement != null)
 										{
-											decimal paidDepositsAmount = Math.Abs(ConvertElementToFloat(totalelement.Element(ns + "PaidDepositsAmount")));
+											decimal paidDepositsAmount = Math.Abs(ConvertElementToDecimal(totalelement.Element(ns + "PaidDepositsAmount")));
 											// Some files report deducted non-taxed deposits only
 											// in PaidDepositsAmount, with no NonTaxedDeposit
 											// items. In that case one 0% deduction line is written
@@ -1621,7 +1621,7 @@ namespace QRCodeScanner
 											// 0% bucket below still reflects it.
 											if (paidDepositsAmount != 0 && sumdeps == 0) {
 												logger.Info("V polozkach nebyly nalezeny zalohy, ale suma odectenych zaloh v ISDOC je: " + paidDepositsAmount);
-												String amountstr = ConvertFloatToDot(-1 * paidDepositsAmount, false);
+												String amountstr = ConvertDecimalToDot(-1 * paidDepositsAmount, false);
 												sumdeps += paidDepositsAmount;
 												invLine = invLine + "\r\n                                                    " +
 													"<inv:invoiceAdvancePaymentItem>\r\n" +
@@ -1646,7 +1646,7 @@ namespace QRCodeScanner
 										// PayableRoundingAmount becomes a separate 0% line with
 										// zero quantity, so the imported total matches the ISDOC
 										// payable amount. Zero rounding writes nothing.
-										rounding_sum_deps = ConvertElementToFloat(totalelement.Element(ns + "PayableRoundingAmount"));
+										rounding_sum_deps = ConvertElementToDecimal(totalelement.Element(ns + "PayableRoundingAmount"));
 											if (rounding_sum_deps != 0)
 											{
 												invLine = invLine + "\r\n                                                    " +
@@ -1660,9 +1660,9 @@ namespace QRCodeScanner
 												"\t\t\t\t\t                                    <inv:discountPercentage>0.0</inv:discountPercentage>\r\n" +
 												"\t\t\t\t\t                                    <inv:homeCurrency>\r\n" +
 												"\t\t\t\t\t\t                                    <typ:unitPrice>0</typ:unitPrice>\r\n" +
-												"\t\t\t\t\t\t                                    <typ:price>"+ ConvertFloatToDot(rounding_sum_deps, false) + "</typ:price>\r\n" +
+												"\t\t\t\t\t\t                                    <typ:price>"+ ConvertDecimalToDot(rounding_sum_deps, false) + "</typ:price>\r\n" +
 												"\t\t\t\t\t\t                                    <typ:priceVAT>0</typ:priceVAT>\r\n" +
-												"                                                            <!--   <typ:priceSum>"+ ConvertFloatToDot(rounding_sum_deps, false) + "</typ:priceSum> --> <!-- pouze pro export  --> \r\n" +
+												"                                                            <!--   <typ:priceSum>"+ ConvertDecimalToDot(rounding_sum_deps, false) + "</typ:priceSum> --> <!-- pouze pro export  --> \r\n" +
 												"\t\t\t\t\t                                    </inv:homeCurrency>\r\n" +
 												"\t\t\t\t\t                                    <inv:note></inv:note>\r\n" +
 												"                                                        <inv:classificationVAT>\r\n" +
@@ -1695,13 +1695,13 @@ namespace QRCodeScanner
 										{
 											foreach (XElement taxSubTotal in taxedelement2.Descendants(ns + "TaxSubTotal"))
 											{
-												decimal sadzbaDPH = ConvertElementToFloat(taxSubTotal.Element(ns + "TaxCategory")?.Element(ns + "Percent"));
+												decimal sadzbaDPH = ConvertElementToDecimal(taxSubTotal.Element(ns + "TaxCategory")?.Element(ns + "Percent"));
 												// The 0% rate is skipped, so the deposits pushed
 												// into that bucket never produce a rounding line.
 												if (sadzbaDPH != 0)
 												{
-													decimal DifferenceTaxableAmount = ConvertElementToFloat(taxSubTotal.Element(ns + "DifferenceTaxableAmount"));
-													decimal DifferenceTaxAmount = ConvertElementToFloat(taxSubTotal.Element(ns + "DifferenceTaxAmount"));
+													decimal DifferenceTaxableAmount = ConvertElementToDecimal(taxSubTotal.Element(ns + "DifferenceTaxableAmount"));
+													decimal DifferenceTaxAmount = ConvertElementToDecimal(taxSubTotal.Element(ns + "DifferenceTaxAmount"));
 
 													decimal suma_zakladu_dpy = 0;
 													dict.TryGetValue(GetVATPercent(sadzbaDPH), out suma_zakladu_dpy);
@@ -1733,10 +1733,10 @@ namespace QRCodeScanner
 														"\t\t\t\t\t                                            <inv:discountPercentage>0.0</inv:discountPercentage>\r\n" +
 														"\t\t\t\t\t                                            <inv:homeCurrency>\r\n" +
 														"\t\t\t\t\t\t                                            <typ:unitPrice>0</typ:unitPrice>\r\n" +
-														"\t\t\t\t\t\t                                            <typ:price>" + ConvertFloatToDot(rozdzial_zakladu_DPH, true) + "</typ:price>\r\n" +
-														"\t\t\t\t\t\t                                            <typ:priceVAT>" + ConvertFloatToDot(rozdzial_czna_DPH, true) + "</typ:priceVAT>\r\n" +
+														"\t\t\t\t\t\t                                            <typ:price>" + ConvertDecimalToDot(rozdzial_zakladu_DPH, true) + "</typ:price>\r\n" +
+														"\t\t\t\t\t\t                                            <typ:priceVAT>" + ConvertDecimalToDot(rozdzial_czna_DPH, true) + "</typ:priceVAT>\r\n" +
 														"\t\t\t\t\t                                            </inv:homeCurrency>\r\n" +
-														"\t\t\t\t\t                                            <inv:note>" + ConvertFloatToDot(rozdzial_zakladu_DPH, true) + " + " + ConvertFloatToDot(rozdzial_czna_DPH, true) + "</inv:note>\r\n" +
+														"\t\t\t\t\t                                            <inv:note>" + ConvertDecimalToDot(rozdzial_zakladu_DPH, true) + " + " + ConvertDecimalToDot(rozdzial_czna_DPH, true) + "</inv:note>\r\n" +
 														"                                                            </inv:invoiceItem>\r\n" +
 														"                                                        ";
 
@@ -1935,11 +1935,11 @@ namespace QRCodeScanner
 											tmp_dict["VS"] = paymentactualvarsymbol;
 										tmp_dict["X-SS"] = paymentactualspecificsymbol;
 											tmp_dict["X-KS"] = paymentactualconstsymbol;
-											tmp_dict["AM"] = ConvertFloatToDot(paymentactualamount, false);
+											tmp_dict["AM"] = ConvertDecimalToDot(paymentactualamount, false);
 											tmp_dict["MSG"] = note;
 
 
-											GetKCPFromQRCode(ref tmp_dict);
+											GetKPCFromQRCode(ref tmp_dict);
 											tmp_dict.Clear();
 											tmp_dict = null;
 										}

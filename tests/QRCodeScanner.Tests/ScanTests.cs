@@ -307,7 +307,7 @@ namespace QRCodeScanner.Tests
                 for (int i = 1; i <= 41; i++)
                 {
                     var code = new Dictionary<string, string> { { "ACC", "CZ5855000000001265098001" }, { "AM", "10.50" }, { "X-VS", i.ToString() } };
-                    H.Call(f, "GetKCPFromQRCode", code);
+                    H.Call(f, "GetKPCFromQRCode", code);
                 }
                 H.Dialogs(() => H.Call(f, "CreateKPCFiles", true));
                 Assert.Equal(new[] { "banka_import_0.kpc", "banka_import_1.kpc" }, Files(f));
