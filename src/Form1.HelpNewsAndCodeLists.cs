@@ -315,7 +315,7 @@ namespace QRCodeScanner
                 using (MyWebClient wc = new MyWebClient())
                 {
                     wc.Encoding = System.Text.Encoding.UTF8;
-                    wc.DownloadFile(URL_INFO, @localFileURLInfo);
+                    wc.DownloadFile(URL_INFO, localFileURLInfo);
                     logger.Info("novinky stazeny");
                 }
             exit:
@@ -406,7 +406,7 @@ namespace QRCodeScanner
                 using (MyWebClient wc = new MyWebClient())
                 {
                     wc.Encoding = System.Text.Encoding.UTF8;
-                    wc.DownloadFile("https://www.cnb.cz/cs/platebni-styk/.galleries/ucty_kody_bank/download/kody_bank_CR.csv", @localFilenameBankCodes);
+                    wc.DownloadFile("https://www.cnb.cz/cs/platebni-styk/.galleries/ucty_kody_bank/download/kody_bank_CR.csv", localFilenameBankCodes);
                     logger.Info("seznam stazen");
                 }
             exit:
